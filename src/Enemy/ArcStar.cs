@@ -45,7 +45,7 @@ namespace LanleVo.Enemy {
         IEnumerator _Move() {
 
             // Only the sign changes; the magnitude stays speed times 20.
-            if(rotationDirection == RotationDirection.COUNTERCLOCKWISE) {
+            if(rotationDirection == RotationDirection.COUNTER_CLOCKWISE) {
                 rotationSpeed = Mathf.Abs(rotationSpeed);
             } else {
                 rotationSpeed = Mathf.Abs(rotationSpeed) * -1;

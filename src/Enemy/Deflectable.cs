@@ -1,6 +1,5 @@
 using UnityEngine;
 using LanleVo.Util;
-using LanleVo.Player;
 using LanleVo.Pool;
 using LanleVo.Projectile;
 

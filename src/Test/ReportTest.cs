@@ -1,4 +1,3 @@
-using LanleVo.Application;
 using LanleVo.Util;
 using System.Collections;
 using System.Collections.Generic;

@@ -8,8 +8,10 @@ namespace LanleVo.Util {
 	public class TagsAndStrings {
 		#region Constants
 		public static readonly string BOUNDARY = "Boundary";
-		public static readonly string DEFLECTED = "Deflected";
-		public static readonly string EARTH_BODY = "EarthBody";
+		public const string DEFLECTED = "Deflected";
+		// The Earth carries one tag, EarthBody; the meteor and juggler health classes name it EARTH.
+		public const string EARTH = "EarthBody";
+		public const string EARTH_BODY = "EarthBody";
 		public static readonly string EARTH_HURT = "earthHurt";
 		public static readonly string ELECTRIC_FIST = "ElectricFist";
 		public static readonly string ELECTRIC_SHOT = "ElectricShot";
@@ -20,7 +22,7 @@ namespace LanleVo.Util {
 		public static readonly string IS_ELECTROCUTED = "isElectrocuted";
 		public static readonly string LEFT = "Left";
 		public static readonly string MENU_ITEM = "MenuItem";
-		public static readonly string PLAYER_FIST = "PlayerFist";
+		public const string PLAYER_FIST = "PlayerFist";
 		public static readonly string TOUGH_ENEMY = "ToughEnemy";
 		#endregion
 	} // end TagsAndStrings

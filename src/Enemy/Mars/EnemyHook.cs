@@ -1,7 +1,7 @@
 using System.Collections;
 using LanleVo;
 using LanleVo.Util;
-using LanleVo.Util.SideUtil;
+using static LanleVo.Util.SideUtil;
 using UnityEngine;
 
 namespace LanleVo.Enemy.Mars

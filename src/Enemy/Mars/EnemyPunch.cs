@@ -2,7 +2,7 @@ using System.Collections;
 using LanleVo;
 using LanleVo.Health;
 using LanleVo.Util;
-using LanleVo.Util.SideUtil;
+using static LanleVo.Util.SideUtil;
 using UnityEngine;
 
 namespace LanleVo.Enemy.Mars

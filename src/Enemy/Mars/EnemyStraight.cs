@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using LanleVo;
 using LanleVo.Util;
-using LanleVo.Util.SideUtil;
+using static LanleVo.Util.SideUtil;
 
 namespace LanleVo.Enemy.Mars 
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using LanleVo.Pool;
 using LanleVo.Effect;
 using LanleVo.UI;
-using LanleVo.Player;
 using LanleVo.Health;
 using LanleVo.Util;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using LanleVo.Player;
 using LanleVo.Util;
 using LanleVo.UI;
 
