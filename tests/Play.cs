@@ -2,11 +2,17 @@ using System.IO;
 
 using UnityEngine;
 
+using LanleVo.Progress;
+using LanleVo.Start;
+
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace LanleVo.Tests {
 
-    /// <summary>Test helper: a fresh world with the game's data in a temporary folder.</summary>
+    /// <summary>
+    /// Test helpers that play the game as the example does: a fresh world with the game's data in a
+    /// temporary folder, the main orbit loaded, and the fists driven by touches on their areas.
+    /// </summary>
     public static class Play {
 
         public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "lanlevo-tests-" + System.Environment.ProcessId);
@@ -15,6 +21,58 @@ namespace LanleVo.Tests {
             Host.Output = TextWriter.Null;
             Host.Reset();
             Host.PersistentDataPath = DataPath;
+            File.Delete(Path.Combine(DataPath, "game.state"));
+        }
+
+        /// <summary>Writes the progress file that the start-up will load.</summary>
+        public static void Save(GameState state, GameMode mode = GameMode.EASY) {
+            Game.currentGame = new Game();
+            Orbit[] orbits = { Orbit.MercuryOrbit, Orbit.VenusOrbit, Orbit.MarsOrbit, Orbit.AsteroidBeltOrbit };
+            for (int i = 0; i < (int)state; i++) {
+                Game.currentGame.ProgressGameState(Game.currentGame.CurrentState, orbits[i]);
+            }
+            Game.currentGame.currentMode = mode;
+            SaveLoad.Save();
+        }
+
+        /// <summary>Loads the main orbit and plays the start-up until the fists are released on the main menu.</summary>
+        public static void Start() {
+            MainOrbit.Load();
+            Host.Run(16f);
+        }
+
+        /// <summary>The screen pixel of a world point (the camera's view is 9 x 16 units around the origin).</summary>
+        public static Vector2 Pixel(Vector2 world) {
+            return new Vector2((world.x / 4.5f + 1f) / 2f * Camera.ScreenWidth, (world.y / 8f + 1f) / 2f * Camera.ScreenHeight);
+        }
+
+        public static void Touch(int id, Vector2 world) {
+            Vector2 p = Pixel(world);
+            Host.TouchDown(id, p.x, p.y);
+        }
+
+        public static void Move(int id, Vector2 world) {
+            Vector2 p = Pixel(world);
+            Host.TouchMove(id, p.x, p.y);
+        }
+
+        /// <summary>
+        /// A punch as a player throws it: a drag on the fist's half of the screen from below the
+        /// fist up to the target, held a moment, pulled back and lifted; the fist springs home.
+        /// </summary>
+        public static void Punch(bool left, Vector2 target, float hold = 0.1f) {
+            int id = left ? 1 : 2;
+            Vector2 home = left ? MainOrbit.LEFT_FIST_HOME : MainOrbit.RIGHT_FIST_HOME;
+            Touch(id, home + Vector2.down);
+            for (int step = 1; step <= 5; step++) {
+                Move(id, Vector2.Lerp(home, target, step / 5f));
+                Host.Frames(2);
+            }
+            Host.Run(hold);
+            Move(id, home);
+            Host.Frames(5);
+            Host.TouchUp(id);
+            Host.Run(0.6f);
         }
     }
 }

@@ -49,6 +49,7 @@ namespace UnityEngine {
         internal virtual void SolvePosition() { }
 
         internal static float InverseMass(Rigidbody2D rb) { return rb != null ? rb.JointInverseMass : 0f; }
+        internal static float InverseInertia(Rigidbody2D rb) { return rb != null ? rb.JointInverseInertia : 0f; }
         internal static Vector2 Velocity(Rigidbody2D rb) { return rb != null ? rb.StepVelocity : Vector2.zero; }
     }
 
@@ -108,41 +109,60 @@ namespace UnityEngine {
         internal void DriveMotor(bool useMotor, JointMotor2D motor) {
             if (!useMotor) return;
             Rigidbody2D a = attachedRigidbody, b = connectedBody;
-            if (InverseMass(a) > 0f && (a.constraints & RigidbodyConstraints2D.FreezeRotation) == 0) {
-                a.StepAngularVelocity = motor.motorSpeed + (b != null ? b.StepAngularVelocity : 0f);
-            } else if (InverseMass(b) > 0f && (b.constraints & RigidbodyConstraints2D.FreezeRotation) == 0) {
-                b.StepAngularVelocity = a.StepAngularVelocity - motor.motorSpeed;
+            if (InverseInertia(a) > 0f) a.StepAngularVelocity = motor.motorSpeed + (b != null ? b.StepAngularVelocity : 0f);
+            else if (InverseInertia(b) > 0f) b.StepAngularVelocity = a.StepAngularVelocity - motor.motorSpeed;
+        }
+
+        /// <summary>A used motor holds the turning speed, so the pin then moves the bodies without turning them.</summary>
+        internal virtual bool MotorOn { get { return false; } }
+
+        /// <summary>One pass of the point constraint on velocities (linear and turning, as Box2D's revolute joint).</summary>
+        internal void PinVelocity() {
+            Rigidbody2D a = attachedRigidbody, b = connectedBody;
+            Vector2 ra = WorldAnchor - a.position, rb = b != null ? WorldConnectedAnchor - b.position : Vector2.zero;
+            float wa = a.StepAngularVelocity * Mathf.Deg2Rad, wb = b != null ? b.StepAngularVelocity * Mathf.Deg2Rad : 0f;
+            Vector2 cdot = Velocity(b) + Cross(wb, rb) - Velocity(a) - Cross(wa, ra);
+            if (Impulse(a, b, ra, rb, cdot, out Vector2 p, out float ma, out float mb, out float ia, out float ib)) {
+                if (ma > 0f) a.StepVelocity -= a.Constrain(p * ma);
+                if (ia > 0f) a.StepAngularVelocity -= ia * Cross(ra, p) * Mathf.Rad2Deg;
+                if (mb > 0f) b.StepVelocity += b.Constrain(p * mb);
+                if (ib > 0f) b.StepAngularVelocity += ib * Cross(rb, p) * Mathf.Rad2Deg;
             }
         }
 
-        /// <summary>Makes the two anchor points move alike, changing only the linear velocities.</summary>
-        internal void PinVelocity() {
-            Rigidbody2D a = attachedRigidbody, b = connectedBody;
-            float ia = InverseMass(a), ib = InverseMass(b);
-            if (ia + ib <= 0f) return;
-            Vector2 va = PointVelocity(a, WorldAnchor), vb = PointVelocity(b, WorldConnectedAnchor);
-            Vector2 dv = vb - va;
-            if (ia > 0f) a.StepVelocity += a.Constrain(dv * (ia / (ia + ib)));
-            if (ib > 0f) b.StepVelocity -= b.Constrain(dv * (ib / (ia + ib)));
-        }
-
-        /// <summary>Moves the dynamic side(s) so the anchor sits on the connected anchor.</summary>
+        /// <summary>One pass of the point constraint on positions: moves and turns the free side(s) onto the anchor.</summary>
         internal void PinPosition() {
             Rigidbody2D a = attachedRigidbody, b = connectedBody;
-            float ia = InverseMass(a), ib = InverseMass(b);
-            if (ia + ib <= 0f) return;
+            Vector2 ra = WorldAnchor - a.position, rb = b != null ? WorldConnectedAnchor - b.position : Vector2.zero;
             Vector2 error = WorldConnectedAnchor - WorldAnchor;
             if (error.sqrMagnitude < 1e-12f) return;
-            if (ia > 0f) a.Translate(a.Constrain(error * (ia / (ia + ib))));
-            if (ib > 0f) b.Translate(b.Constrain(error * (-ib / (ia + ib))));
+            if (Impulse(a, b, ra, rb, error, out Vector2 p, out float ma, out float mb, out float ia, out float ib)) {
+                if (ma > 0f) a.Translate(a.Constrain(p * -ma));
+                if (ia > 0f) a.Turn(-ia * Cross(ra, p) * Mathf.Rad2Deg);
+                if (mb > 0f) b.Translate(b.Constrain(p * mb));
+                if (ib > 0f) b.Turn(ib * Cross(rb, p) * Mathf.Rad2Deg);
+            }
         }
 
-        private static Vector2 PointVelocity(Rigidbody2D rb, Vector2 point) {
-            if (rb == null) return Vector2.zero;
-            Vector2 r = point - rb.position;
-            float w = rb.StepAngularVelocity * Mathf.Deg2Rad;
-            return rb.StepVelocity + new Vector2(-r.y * w, r.x * w);
+        /// <summary>The impulse -K^-1 c that cancels a relative motion c of the two anchor points.</summary>
+        private bool Impulse(Rigidbody2D a, Rigidbody2D b, Vector2 ra, Vector2 rb, Vector2 c, out Vector2 p,
+                                    out float ma, out float mb, out float ia, out float ib) {
+            ma = InverseMass(a); mb = InverseMass(b);
+            ia = MotorOn ? 0f : InverseInertia(a);
+            ib = MotorOn ? 0f : InverseInertia(b);
+            p = Vector2.zero;
+            if (ma + mb <= 0f) return false;
+            float k11 = ma + mb + ia * ra.y * ra.y + ib * rb.y * rb.y;
+            float k12 = -ia * ra.x * ra.y - ib * rb.x * rb.y;
+            float k22 = ma + mb + ia * ra.x * ra.x + ib * rb.x * rb.x;
+            float det = k11 * k22 - k12 * k12;
+            if (Mathf.Abs(det) < 1e-12f) return false;
+            p = new Vector2(-(k22 * c.x - k12 * c.y) / det, -(k11 * c.y - k12 * c.x) / det);
+            return true;
         }
+
+        private static Vector2 Cross(float w, Vector2 r) { return new Vector2(-w * r.y, w * r.x); }
+        private static float Cross(Vector2 r, Vector2 p) { return r.x * p.y - r.y * p.x; }
     }
 
     /// <summary>A damped spring that keeps the anchors at distance; frequency 0 makes it rigid.</summary>
@@ -214,8 +234,8 @@ namespace UnityEngine {
         public bool useMotor { get { return m_UseMotor; } set { m_UseMotor = value; } }
         public JointMotor2D motor { get { return m_Motor; } set { m_Motor = value; } }
 
-        internal override void Prepare(float dt) { base.Prepare(dt); DriveMotor(m_UseMotor, m_Motor); }
-        internal override void SolveVelocity() { PinVelocity(); }
+        internal override bool MotorOn { get { return m_UseMotor; } }
+        internal override void SolveVelocity() { DriveMotor(m_UseMotor, m_Motor); PinVelocity(); }
         internal override void SolvePosition() { PinPosition(); }
     }
 
@@ -227,8 +247,8 @@ namespace UnityEngine {
         public bool useMotor { get { return m_UseMotor; } set { m_UseMotor = value; } }
         public JointMotor2D motor { get { return m_Motor; } set { m_Motor = value; } }
 
-        internal override void Prepare(float dt) { base.Prepare(dt); DriveMotor(m_UseMotor, m_Motor); }
-        internal override void SolveVelocity() { PinVelocity(); }
+        internal override bool MotorOn { get { return m_UseMotor; } }
+        internal override void SolveVelocity() { DriveMotor(m_UseMotor, m_Motor); PinVelocity(); }
         internal override void SolvePosition() { PinPosition(); }
     }
 }

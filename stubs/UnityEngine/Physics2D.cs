@@ -121,6 +121,24 @@ namespace UnityEngine {
         /// <summary>1/mass for joints, which leave a body that is being moved by MovePosition alone.</summary>
         internal float JointInverseMass { get { return Moving ? 0f : ContactInverseMass; } }
 
+        /// <summary>
+        /// 1/inertia for joints: a dynamic body free to turn and not turned by MoveRotation. The inertia is the
+        /// mass times the mean squared radius of the first collider on the body's object (a 0.5 circle if none).
+        /// </summary>
+        internal float JointInverseInertia {
+            get {
+                if (JointInverseMass <= 0f || Turning || (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0) return 0f;
+                float k = 0.125f;
+                foreach (Collider2D c in GetComponents<Collider2D>()) {
+                    if (!c.enabled || !c.GetShape(out Shape2D s)) continue;
+                    float spread = s.Circle ? 0.5f * s.Radius * s.Radius : (s.Half.x * s.Half.x + s.Half.y * s.Half.y) / 3f;
+                    k = Mathf.Max(0.0001f, spread + (s.Center - position).sqrMagnitude);
+                    break;
+                }
+                return 1f / (m_Mass * k);
+            }
+        }
+
         /// <summary>Zeroes the frozen axes of a dynamic body's motion.</summary>
         internal Vector2 Constrain(Vector2 v) {
             if (!IsDynamic) return v;
@@ -345,6 +363,7 @@ namespace UnityEngine {
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         private static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         private static Dictionary<(int, int), Contact> touching = new Dictionary<(int, int), Contact>();
 
         /// <summary>The number of steps run so far (joints use it to notice they were asleep).</summary>
@@ -374,12 +393,19 @@ namespace UnityEngine {
             else ignored.Remove(Key(collider1, collider2));
         }
 
+        /// <summary>The layer collision matrix: pairs of layers whose colliders never meet.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
+            var key = (Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2));
+            if (ignore) ignoredLayers.Add(key);
+            else ignoredLayers.Remove(key);
+        }
+
         /// <summary>The collider covering the point with the lowest z (the nearest to the camera), or null.</summary>
         public static Collider2D OverlapPoint(Vector2 point) { return OverlapPointAll(point).FirstOrDefault(); }
 
         /// <summary>Every enabled collider of an active object covering the point, by increasing z.</summary>
         public static Collider2D[] OverlapPointAll(Vector2 point) {
-            return LiveColliders().Where(c => c.GetShape(out Shape2D s) && s.Contains(point))
+            return LiveComponents<Collider2D>().Where(c => c.GetShape(out Shape2D s) && s.Contains(point))
                 .OrderBy(c => c.transform.position.z).ToArray();
         }
 
@@ -390,12 +416,13 @@ namespace UnityEngine {
             return x < y ? (x, y) : (y, x);
         }
 
-        private static List<Collider2D> LiveColliders() {
-            var found = new List<Collider2D>();
+        /// <summary>The components of a type on active objects (Behaviours only when enabled), in creation order.</summary>
+        private static List<T> LiveComponents<T>() where T : Component {
+            var found = new List<T>();
             foreach (GameObject go in World.LiveObjects()) {
                 if (!go.activeInHierarchy) continue;
                 foreach (Component c in go.ComponentList) {
-                    if (c is Collider2D col && !col.destroyed && col.enabled) found.Add(col);
+                    if (c is T t && Live(t)) found.Add(t);
                 }
             }
             return found;
@@ -403,6 +430,7 @@ namespace UnityEngine {
 
         internal static void ResetWorld() {
             ignored.Clear();
+            ignoredLayers.Clear();
             touching = new Dictionary<(int, int), Contact>();
             velocityIterations = 8;
             positionIterations = 3;
@@ -414,18 +442,9 @@ namespace UnityEngine {
         internal static void Simulate(float dt) {
             if (dt <= 0f) return;
             StepCount++;
-            var bodies = new List<Rigidbody2D>();
-            var colliders = new List<Collider2D>();
-            var joints = new List<Joint2D>();
-            foreach (GameObject go in World.LiveObjects()) {
-                if (!go.activeInHierarchy) continue;
-                foreach (Component c in go.ComponentList) {
-                    if (c.destroyed) continue;
-                    if (c is Rigidbody2D rb) bodies.Add(rb);
-                    else if (c is Collider2D col && col.enabled) colliders.Add(col);
-                    else if (c is Joint2D j && j.enabled && j.attachedRigidbody != null) joints.Add(j);
-                }
-            }
+            List<Rigidbody2D> bodies = LiveComponents<Rigidbody2D>();
+            List<Collider2D> colliders = LiveComponents<Collider2D>();
+            List<Joint2D> joints = LiveComponents<Joint2D>().Where(j => j.attachedRigidbody != null).ToList();
 
             foreach (Rigidbody2D rb in bodies) rb.BeginStep(dt, gravity);
             foreach (Joint2D j in joints) j.BeginStep(dt);
@@ -472,6 +491,8 @@ namespace UnityEngine {
                     if (!trigger && a.Type != RigidbodyType2D.Dynamic && b.Type != RigidbodyType2D.Dynamic) continue;
                     var key = Key(a.Collider, b.Collider);
                     if (ignored.Contains(key)) continue;
+                    int la = a.Collider.gameObject.layer, lb = b.Collider.gameObject.layer;
+                    if (ignoredLayers.Contains((Mathf.Min(la, lb), Mathf.Max(la, lb)))) continue;
                     if (a.Body != null && b.Body != null && linked.Contains(Key(a.Body, b.Body))) continue;
                     if (!Touch(a.Shape, b.Shape, out Vector2 normal, out float separation, out Vector2 point)) continue;
 

@@ -73,11 +73,14 @@ namespace UnityEngine {
             if (result is IEnumerator routine && target.gameObject.activeInHierarchy) StartCoroutine(target, routine, null);
         }
 
-        /// <summary>Sends a message to every enabled script on an object, as Unity's physics and renderers do.</summary>
+        /// <summary>
+        /// Sends a message to every script on an active object, as Unity's physics does (disabled
+        /// scripts get collision messages too).
+        /// </summary>
         internal static void SendToObject(GameObject go, string name, object argument) {
             if (go == null) return;
             foreach (MonoBehaviour mb in go.ComponentList.OfType<MonoBehaviour>().ToArray()) {
-                if (!mb.destroyed && mb.enabled && go.activeInHierarchy) Send(mb, name, argument);
+                if (!mb.destroyed && go.activeInHierarchy) Send(mb, name, argument);
             }
         }
 
