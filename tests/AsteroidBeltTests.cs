@@ -1,93 +1,191 @@
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Reflection;
+
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+
 using LanleVo.Enemy;
-using LanleVo.Pool;
+using LanleVo.Health;
 using LanleVo.Progress;
 using LanleVo.Projectile;
 using LanleVo.Start;
 
 namespace LanleVo.Tests {
-    public class AsteroidBeltTests {
-        private readonly ITestOutputHelper output;
-        public AsteroidBeltTests(ITestOutputHelper o) { output = o; Play.Fresh(); }
 
-        static void Inject<K>(object manager, K key, GameObject prefab) {
-            var dict = (Dictionary<K, ObjectPool>)manager.GetType().GetField("dictionary", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
-            if (dict.ContainsKey(key)) return;
-            prefab.SetActive(false);
-            var pool = Object.Instantiate(Scene.Pool(prefab, 3), ((Component)manager).transform);
-            dict[key] = pool.GetComponent<ObjectPool>();
+    public class AsteroidBeltTests {
+
+        public AsteroidBeltTests() {
+            Play.Fresh();
         }
 
-        static Vector2 Px(Vector2 w) { return new Vector2((w.x + 4.5f) / 9f * 1080f, (w.y + 8f) / 16f * 1920f); }
+        /// <summary>From the main menu into the belt, progress at MARS_COMPLETED; returns the loaded orbit.</summary>
+        private static GameObject Belt(bool skipToBosses = false) {
+            Play.Save(GameState.MARS_COMPLETED);
+            Play.Start();
+            if (skipToBosses) {
+                Scene.Prefabs.transform.Find("AsteroidBeltOrbit").GetComponent<AsteroidBeltOrbitController>().Set("testHTF", true);
+            }
+            Play.Choose(Orbit.AsteroidBeltOrbit);
+            return GameObject.Find("AsteroidBeltOrbit(Clone)");
+        }
 
-        static void Punch(Vector2 target) {
-            int id = target.x < 0 ? 1 : 2;
-            Vector2 home = Px(target.x < 0 ? MainOrbit.LEFT_FIST_HOME : MainOrbit.RIGHT_FIST_HOME), to = Px(target);
-            Host.TouchDown(id, home.x, home.y);
-            Host.Run(0.1f);
-            Host.TouchMove(id, to.x, to.y);
-            Host.Run(0.3f);
-            Host.TouchUp(id);
-            Host.Run(0.5f);
+        private static bool Shown(string name) {
+            return Host.Screen().Contains("\n" + name) || Host.Screen().Contains(" " + name + " (");
+        }
+
+        /// <summary>Punches the target with the fist on its side until the condition holds.</summary>
+        private static void PunchUntil(System.Func<Vector2> target, System.Func<bool> done, float seconds) {
+            float end = Time.time + seconds;
+            while (!done() && Time.time < end) {
+                Vector2 at = target();
+                Play.Punch(at.x < 0f, at);
+            }
         }
 
         [Fact]
-        public void Scratch() {
-            Game g = new Game();
-            g.ProgressGameState(g.CurrentState, Orbit.MercuryOrbit);
-            g.ProgressGameState(g.CurrentState, Orbit.VenusOrbit);
-            g.ProgressGameState(g.CurrentState, Orbit.MarsOrbit);
-            Game.currentGame = g;
-            SaveLoad.Save();
-            Host.Output = new System.IO.StringWriter();
-            MainOrbit.Load();
-            Host.Run(12f);
-            var gl = GlobalObject.Instance;
-            GameObject em = Scene.Prefab("EM", "ElectricShot");
-            em.Body(RigidbodyType2D.Dynamic);
-            em.Add<CircleCollider2D>("m_Radius", 0.3f);
-            em.Add<SpriteRenderer>();
-            em.Add<EnemyTemplateConfig>();
-            em.Add<LanleVo.Health.Damage>();
-            em.Add<LinearController>("body", em.GetComponent<Rigidbody2D>(), "delayTime", LanleVo.Util.WaitTime.ZERO).enabled = false;
-            em.Add<TargetedController>("body", em.GetComponent<Rigidbody2D>(), "delayTime", LanleVo.Util.WaitTime.ZERO).enabled = false;
-            Inject(gl.EnemyPoolManager, EnemyType.ELECTRIC_METEOR, em);
-            GameObject mine = Scene.Prefab("Mine");
-            mine.Add<EnemyTemplateConfig>();
-            mine.Body(RigidbodyType2D.Dynamic);
-            Inject(gl.EnemyPoolManager, EnemyType.ELECTRIC_MINE, mine);
-            GameObject sp = Scene.Prefab("Spawn");
-            sp.Add<SpriteRenderer>();
-            sp.Add<DisableByTime>("lifeTime", LanleVo.Util.WaitTime.ONE);
-            Inject(gl.ShotSpawnPoolManager, ShotSpawnType.VENUS_ELECTRIC_SHOT_SPAWN, sp);
-            gl.ApplicationManager.LoadOrbit(Orbit.AsteroidBeltOrbit);
-            Host.RunUntil(() => GameObject.Find("Head") != null && GameObject.Find("Head").GetComponent<Collider2D>().enabled, 80f);
-            output.WriteLine(Host.Screen());
-            var hh = GameObject.Find("Head").GetComponent<LanleVo.Health.AsteroidBeltHeadHealth>();
-            for (int i = 0; i < 40 && hh.IsAlive; i++) {
-                Punch(GameObject.Find("Head").transform.position);
-                output.WriteLine($"{Time.time:0.0} head {hh.CurrentHealth} fill {gl.EarthHealth.CurrentHealth}");
+        public void TheRingTurnsThroughItsFormationsWhileItsTailAndShootersFire() {
+            GameObject orbit = Belt();
+            GameObject ring = orbit.transform.Find("AsteroidBeltRing").gameObject;
+            Rigidbody2D body = ring.GetComponent<Rigidbody2D>();
+            var shots = GlobalObject.Instance.ShotPoolManager.GetPoolFor(ShotType.ASTEROID_BELT_SHOT);
+            var electric = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.ELECTRIC_METEOR);
+            var meteors = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.METEOR);
+
+            Assert.True(Host.RunUntil(() => ring.activeInHierarchy && body.rotation <= -29.5f, 12f));
+            Assert.True(Host.RunUntil(() => electric.GetActiveObjects().Count > 0 && meteors.GetActiveObjects().Count > 0, 6f));
+            Assert.True(Host.RunUntil(() => shots.GetActiveObjects().Count > 0, 6f));
+            Assert.Contains("AsteroidBeltTail (", Host.Screen());
+
+            for (int i = 0; i < 24; i++) { Host.Run(0.5f); System.Console.WriteLine($"DBG {Time.time} rot {body.rotation} pos {body.position} track {orbit.GetComponent<AudioSource>().time}"); }
+            Assert.True(Host.RunUntil(() => body.rotation <= -51.5f, 12f));
+            Assert.True(Host.RunUntil(() => (body.position - new Vector2(0.5f, -7f)).sqrMagnitude < 0.01f, 3f));
+            Assert.True(Host.RunUntil(() => body.rotation <= -71.5f, 10f));
+            Assert.True(Host.RunUntil(() => body.rotation <= -91.5f, 10f));
+            Assert.Contains("AsteroidBeltHead (", Host.Screen());
+            Assert.True(Host.RunUntil(() => Host.Screen().Contains("sound AsteroidBeltRoar"), 8f));
+            Assert.True(Host.RunUntil(() => !ring.activeInHierarchy, 6f));
+            Assert.True(GlobalObject.Instance.EarthHealth.IsAlive);
+        }
+
+        [Fact]
+        public void TheHeadAndTailThenTheWyrmFallToPunchesAndTheBeltIsWon() {
+            GameObject orbit = Belt(true);
+            GameObject htf = orbit.transform.Find("HeadAndTail").gameObject;
+            GameObject wyrm = orbit.transform.Find("Wyrm").gameObject;
+            for (int i = 0; i < 10; i++) { Host.Run(0.5f); System.Console.WriteLine("DBG " + Host.Screen()); }
+            Assert.True(Host.RunUntil(() => GameObject.Find("BossWarning") != null, 3f));
+            Collider2D head = htf.GetComponentInChildren<AsteroidBeltHeadHealth>(true).GetComponent<Collider2D>();
+            Assert.True(Host.RunUntil(() => head.enabled, 12f));
+
+            PunchUntil(() => head.transform.position, () => !htf.activeSelf, 30f);
+            Assert.False(htf.activeSelf);
+            Assert.True(Host.RunUntil(() => wyrm.activeSelf, 8f));
+            Assert.Contains("WyrmHead (", Host.Screen());
+
+            AsteroidBeltWyrmHealth tail = wyrm.GetComponentInChildren<AsteroidBeltWyrmHealth>();
+            PunchUntil(() => tail.transform.position, () => !tail.IsAlive, 30f);
+            Assert.False(tail.IsAlive);
+            Assert.Contains("WyrmExplosion", Host.Screen());
+            Assert.True(Host.RunUntil(() => GameObject.Find("VictoryShard") != null, 25f));
+            Assert.False(wyrm.activeSelf);
+            Assert.Equal(GameState.ASTEROID_BELT_COMPLETED, Game.currentGame.CurrentState);
+            Game.currentGame = null;
+            SaveLoad.Load();
+            Assert.Equal(GameState.ASTEROID_BELT_COMPLETED, Game.currentGame.CurrentState);
+
+            Host.Run(3f);
+            for (int i = 0; i < 3; i++) {
+                Play.Punch(false, new Vector2(0.6f, 1.1f));
             }
-            for (int i = 0; i < 15; i++) { Host.Run(2f); output.WriteLine(Host.Screen()); }
-            Host.RunUntil(() => GameObject.Find("WyrmTail") != null, 60f);
-            var wh = GameObject.Find("WyrmTail").GetComponent<LanleVo.Health.AsteroidBeltWyrmHealth>();
-            for (int i = 0; i < 60 && wh.IsAlive; i++) {
-                Punch(wh.transform.position);
-                output.WriteLine($"{Time.time:0.0} wyrm {wh.CurrentHealth} at {wh.transform.position} earth {gl.EarthHealth.CurrentHealth}");
-                if (i % 5 == 0) output.WriteLine(Host.Screen());
+            Assert.True(Host.RunUntil(() => GameObject.Find("ReportContinue") != null, 5f));
+            Play.Punch(false, new Vector2(0.7f, 0f));
+            Assert.True(Host.RunUntil(() => GameObject.Find("TerraSquadEndingOrbit(Clone)") != null, 5f));
+            Assert.False(Host.RunUntil(() => GameObject.Find("VictoryShard") != null, 8f));
+            Assert.Contains("sound GuardianTheme", Host.Screen());
+        }
+
+        [Fact]
+        public void WhenTheEarthFallsTheMonitorStopsTheBeltAndClearsTheOrbit() {
+            GameObject orbit = Belt();
+            GameObject ring = orbit.transform.Find("AsteroidBeltRing").gameObject;
+            Transform background = orbit.transform.Find("AsteroidBeltBackground");
+            Assert.True(Host.RunUntil(() => ring.activeInHierarchy, 10f));
+
+            GlobalObject.Instance.EarthHealth.Electrocute(1000f);
+            Assert.True(Host.RunUntil(() => !ring.activeInHierarchy, 3f));
+            Vector3 at = background.position;
+            Host.Run(2f);
+            Assert.Equal(at, background.position);
+            Assert.False(orbit.transform.Find("HeadAndTail").gameObject.activeSelf);
+        }
+
+        /// <summary>The belt's ring on its own, placed so that its first segments lie in view above the left fist.</summary>
+        private static GameObject Ring() {
+            Play.Start();
+            GameObject ring = Object.Instantiate(Scene.Prefabs.transform.Find("AsteroidBeltOrbit").Find("AsteroidBeltRing").gameObject);
+            ring.transform.position = new Vector3(4.84f, -8.62f, 0f);
+            ring.SetActive(true);
+            Host.Run(1f);
+            return ring;
+        }
+
+        /// <summary>A body that runs into the segment from outside the ring.</summary>
+        private static GameObject Hit(AsteroidBeltSegment segment, string tag, float damage = 0f) {
+            GameObject hitter = Scene.Make("Hitter", null, 0f, 0f, tag);
+            Vector2 outward = (segment.Body.position - (Vector2)segment.transform.parent.position).normalized;
+            hitter.transform.position = segment.Body.position + outward * 0.5f;
+            hitter.Body(RigidbodyType2D.Dynamic).velocity = -outward * 5f;
+            hitter.Add<CircleCollider2D>("m_Radius", 0.2f);
+            if (damage > 0f) {
+                hitter.Add<Damage>("damageAmount", damage);
             }
-            for (int i = 0; i < 15; i++) { Host.Run(2f); output.WriteLine(Host.Screen()); }
-            output.WriteLine("state " + Game.currentGame.CurrentState);
-            for (int i = 0; i < 4; i++) { Punch(new Vector2(0.6f, 1.1f)); }
-            for (int i = 0; i < 6; i++) { Host.Run(1f); output.WriteLine("SHARD " + Host.Screen()); }
-            Punch(new Vector2(0.7f, 0f));
-            for (int i = 0; i < 12; i++) { Host.Run(1f); output.WriteLine("END " + Host.Screen()); }
-            output.WriteLine(Host.Output.ToString().Substring(0, System.Math.Min(5000, Host.Output.ToString().Length)));
+            if (tag == "Deflected") {
+                hitter.Add<EnemyHealth>();
+            }
+            Host.Run(0.2f);
+            return hitter;
+        }
+
+        [Fact]
+        public void ASegmentTakesDamageFromFistsAndDeflectedEnemiesAndFallsWhenItsHitsRunOut() {
+            AsteroidBeltSegment segment = Ring().transform.Find("InertSegment2").GetComponent<AsteroidBeltSegment>();
+            AsteroidBeltSegmentHealth health = segment.SegmentHealth;
+
+            Object.Destroy(Hit(segment, "ToughEnemy", 50f));
+            Assert.Equal(30f, health.CurrentHealth);
+            Object.Destroy(Hit(segment, "PlayerFist", 5f));
+            Assert.Equal(25f, health.CurrentHealth);
+            GameObject deflected = Hit(segment, "Deflected");
+            Assert.Equal(15f, health.CurrentHealth);
+            Assert.False(deflected.activeSelf);
+            Assert.True(health.IsAlive);
+
+            Object.Destroy(Hit(segment, "PlayerFist", 5f));
+            Assert.Equal(10f, health.CurrentHealth);
+            Assert.False(health.IsAlive);
+            Assert.Equal(Color.gray, segment.Renderer.color);
+            Assert.False(segment.GetComponent<Collider2D>().enabled);
+        }
+
+        [Fact]
+        public void AShockingSegmentElectrocutesTheFistAndTakesNoDamageUntilItIsIdle() {
+            GameObject ring = Ring();
+            AsteroidBeltShockSegment shock = ring.transform.Find("ShockSegment3").GetComponent<AsteroidBeltShockSegment>();
+            AsteroidBeltSegmentHealth health = shock.SegmentHealth;
+            EarthHealth earth = GlobalObject.Instance.EarthHealth;
+
+            Assert.True(Host.RunUntil(() => shock.IsShocking, 5f));
+            Assert.Equal("ElectricFist", shock.tag);
+            Play.Punch(true, shock.Body.position);
+            Assert.Equal(30f, health.CurrentHealth);
+            Assert.True(earth.CurrentHealth < earth.MaxHealth);
+            Assert.Contains("ELECTRIC_EXPLOSION(Clone)", Host.Screen());
+
+            Assert.True(Host.RunUntil(() => !shock.IsShocking, 3f));
+            float earthHealth = earth.CurrentHealth;
+            Play.Punch(true, shock.Body.position);
+            Assert.True(health.CurrentHealth < 30f);
+            Assert.Equal(earthHealth, earth.CurrentHealth, 1);
         }
     }
 }

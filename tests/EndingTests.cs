@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using LanleVo.Progress;
 using LanleVo.Start;
 using LanleVo.Util;
 
@@ -7,19 +8,21 @@ namespace LanleVo.Tests {
     public class EndingTests {
 
         private static void Shows(string name, float seconds) {
-            Assert.True(Host.RunUntil(() => Host.Screen().Contains(name), seconds), name + " never showed:\n" + Host.Screen());
+            for (float t = 0f; !Host.Screen().Contains(name); t += 0.1f) {
+                Assert.True(t < seconds, name + " never showed:\n" + Host.Screen());
+                Host.Run(0.1f);
+            }
         }
 
         [Fact]
         public void BeltWayOnPlaysTheEndingBackToTheMainMenu() {
             Play.Fresh();
-            MainOrbit.Load();
-            Host.Run(17f);
-            ApplicationManager manager = GlobalObject.Instance.ApplicationManager;
-            manager.LoadOrbit(Orbit.AsteroidBeltOrbit);
-            Host.Run(3f);
-            manager.LoadNextOrbit();
-            Shows("sound GuardianTheme", 2f);
+            Play.Save(GameState.MARS_COMPLETED, GameMode.HARD);
+            Play.Start();
+            Play.Choose(Orbit.AsteroidBeltOrbit);
+            Assert.Contains("AsteroidBelt", Host.Screen());
+            GlobalObject.Instance.ApplicationManager.HideReportAndLoadNextOrbit(Vector2.zero);
+            Shows("TerraSquadEndingOrbitHard(Clone) (0.00, 0.00)  sound GuardianTheme", 4f);
             Assert.True(GlobalObject.Instance.LeftInput.IsHeldAtHome && GlobalObject.Instance.RightInput.IsHeldAtHome);
             Assert.DoesNotContain("AsteroidBelt", Host.Screen());
             foreach (string step in new[] { "Guardian ", "GuardianMessage1", "GuardianMessage2", "GuardianMessage3",
@@ -41,16 +44,16 @@ namespace LanleVo.Tests {
         [Fact]
         public void EachMessageShowsForItsOwnWait() {
             Play.Fresh();
-            MainOrbit.Load();
-            Host.Frame();
+            Play.Start();
             GameObject prefab = EndingOrbit.Build(false);
             Scene.Set(prefab.GetComponent<GuardianOrbitController>(), "messageWait",
                 new[] { WaitTime.NONE, WaitTime.ZERO, WaitTime.TWO_500, WaitTime.EIGHTEEN });
             GameObject ending = Object.Instantiate(prefab);
+            float end = Time.time + 20f;
             GameObject[] messages = { Find(ending, "GuardianMessage1"), Find(ending, "GuardianMessage2"), Find(ending, "GuardianMessage3") };
             float[] shown = new float[3];
             float lastHidden = 0f;
-            while (!Find(ending, "JupiterBackground").activeSelf && Time.time < 30f) {
+            while (!Find(ending, "JupiterBackground").activeSelf && Time.time < end) {
                 Host.Frame();
                 for (int i = 0; i < messages.Length; i++) {
                     if (messages[i].activeSelf) {

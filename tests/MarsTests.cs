@@ -1,64 +1,215 @@
 using System;
 using System.Linq;
+using System.Reflection;
+
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
-using LanleVo.Progress;
-using LanleVo.Start;
+
+using LanleVo.Effect;
+using LanleVo.Enemy;
 using LanleVo.Enemy.Mars;
 using LanleVo.Health;
+using LanleVo.Progress;
+using LanleVo.Start;
 
 namespace LanleVo.Tests {
-    public class MarsTests {
-        private readonly ITestOutputHelper output;
-        public MarsTests(ITestOutputHelper o) { output = o; Play.Fresh(); }
 
-        static Vector2 Px(Vector2 w) { return new Vector2((w.x + 4.5f) * 120f, (w.y + 8f) * 120f); }
+    public class MarsTests {
+
+        public MarsTests() {
+            Play.Fresh();
+        }
 
         [Fact]
-        public void Scratch() {
-            Game.currentGame = new Game();
-            Scene.Set(Game.currentGame, "currentState", GameState.VENUS_COMPLETED);
-            SaveLoad.Save();
-            var sw = new System.IO.StringWriter();
-            Host.Output = sw;
-            var sw0 = System.Diagnostics.Stopwatch.StartNew();
-            MainOrbit.Load();
-            System.IO.File.AppendAllText("/tmp/mars/time.txt", "load " + sw0.ElapsedMilliseconds + "\n");
-            Host.Run(15f);
-            System.IO.File.AppendAllText("/tmp/mars/time.txt", "menu15 " + sw0.ElapsedMilliseconds + "\n");
-            GlobalObject.Instance.ApplicationManager.LoadOrbit(Orbit.MarsOrbit);
-            var log = new System.Text.StringBuilder();
-            var mars = (MarsController)null;
-            Host.RunUntil(() => (mars = UnityEngine.Object.FindObjectOfType<MarsController>()) != null, 80f);
-            System.IO.File.AppendAllText("/tmp/mars/time.txt", "stage " + sw0.ElapsedMilliseconds + " " + Time.time + "\n");
-            Host.Run(5f);
-            System.IO.File.AppendAllText("/tmp/mars/time.txt", "boss5 " + sw0.ElapsedMilliseconds + "\n");
-            var sore = mars.GetComponentInChildren<MarsSore>();
-            var planet = GameObject.Find("MarsPlanet").transform;
-            int id = 0; int phase = 0; int t0 = 0; Vector2 home = Vector2.zero;
-            for (int f = 0; f < 3000 && mars.gameObject.activeInHierarchy; f++) {
-                Vector2 s = sore.transform.position, p = planet.position;
-                if (phase == 0 && s.y < p.y - 0.9f && sore.GetComponent<Collider2D>().enabled) {
-                    id = s.x < 0 ? 1 : 2; home = id == 1 ? MainOrbit.LEFT_FIST_HOME : MainOrbit.RIGHT_FIST_HOME;
-                    Host.TouchDown(id, Px(home).x, Px(home).y); phase = 1; t0 = f;
-                    log.Append($"{Time.time:0.00} punch at {s} planet {p} health {sore.CurrentHealth} stunned {mars.IsStunned}\n");
+        public void CrystalsShootersArcStarsAndMinesComeDownAndAct() {
+            AudioSource theme = ToMars().GetComponents<AudioSource>()[0];
+
+            Assert.True(Host.RunUntil(() => theme.time >= 5.5f, 10f));
+            GameObject[] crystals = Active(EnemyType.CRYSTAL);
+            Assert.Equal(new[] { -1.5f, 1.5f }, crystals.Select(c => c.transform.position.x).OrderBy(x => x));
+            GameObject left = crystals.First(c => c.transform.position.x < 0f);
+            Play.Touch(1, MainOrbit.LEFT_FIST_HOME);
+            Assert.True(Host.RunUntil(() => { Play.Move(1, left.transform.position); return !left.activeSelf; }, 1f));
+            Assert.NotEmpty(Effects(EffectType.COIN));
+            Host.TouchUp(1);
+            Assert.Single(Active(EnemyType.CRYSTAL));
+
+            GameObject shooter = Active(EnemyType.WING_SHOOTER).Single();
+            Assert.Empty(Shots());
+            Assert.True(Host.RunUntil(() => Shots().Length > 0, 2f));
+            Assert.InRange(shooter.transform.position.y, 7f, 8.5f);
+            Vector2 shot = Shots()[0].transform.position;
+            Host.Run(0.5f);
+            Assert.Equal(shot + Vector2.down * 2f, (Vector2)Shots()[0].transform.position, new Near(0.05f));
+
+            Assert.True(Host.RunUntil(() => Active(EnemyType.ARC_STAR).Length > 0, 3f));
+            Transform star = Active(EnemyType.ARC_STAR)[0].transform.Find("Star");
+            Vector2 from = star.position;
+            Host.Run(1f);
+            Assert.True(star.position.x > from.x + 3f && star.position.y < from.y);
+            Assert.Equal(16f, Vector2.Distance(star.position, new Vector2(0f, 12f)), new Near(0.1f));
+
+            Assert.True(Host.RunUntil(() => Active(EnemyType.ELECTRIC_MINE).Length == 2, 3f));
+            float dropped = theme.time;
+            Assert.True(Host.RunUntil(() => Effects(EffectType.ELECTRIC_EXPLOSION).Length == 2, 7f));
+            Assert.InRange(theme.time - dropped, 5.9f, 6.1f);
+            Assert.Empty(Active(EnemyType.ELECTRIC_MINE));
+        }
+
+        [Fact]
+        public void MarsThrowsCombosThatFistsBlockAndFallsToPunchesOnItsSore() {
+            ToMars();
+            MarsController mars = null;
+            Assert.True(Host.RunUntil(() => (mars = UnityEngine.Object.FindObjectOfType<MarsController>()) != null, 40f));
+            EnemyPunch[] punches = mars.GetComponentsInChildren<EnemyPunch>();
+            Assert.True(Host.RunUntil(() => punches.Any(p => p.IsPunching), 20f));
+            Assert.True(Host.RunUntil(() => Effects(EffectType.MARS_BLOCK).Length > 0, 20f));
+            Assert.True(GlobalObject.Instance.LeftPunchMetrics.Metrics().MeleeAttacksBlocked +
+                        GlobalObject.Instance.RightPunchMetrics.Metrics().MeleeAttacksBlocked > 0);
+
+            MarsSore sore = mars.GetComponentInChildren<MarsSore>();
+            Transform planet = mars.transform.Find("MarsPlanet");
+            GameObject dizzy = planet.Find("DizzyStars").gameObject;
+            bool stunned = false, hurtWhileStunned = false;
+            for (int tries = 0; tries < 12 && sore.IsAlive; tries++) {
+                Assert.True(Host.RunUntil(() => Below(sore.transform, planet) && sore.GetComponent<Collider2D>().enabled, 20f));
+                float before = sore.CurrentHealth;
+                bool wasStunned = mars.IsStunned;
+                Vector2 at = sore.transform.position;
+                Play.Punch(at.x < 0f, at + Vector2.up * 0.5f);
+                if (!wasStunned && mars.IsStunned) {
+                    stunned = true;
+                    Assert.Equal(before - 50f, sore.CurrentHealth);
+                    Assert.True(dizzy.activeSelf);
+                } else if (wasStunned && sore.CurrentHealth < before) {
+                    hurtWhileStunned = true;
                 }
-                if (phase == 1) {
-                    float k = Mathf.Min(1f, (f - t0) / 5f);
-                    Vector2 target = Vector2.Lerp(home, s + new Vector2(0, 0.5f), k);
-                    Host.TouchMove(id, Px(target).x, Px(target).y);
-                    if (f - t0 > 20) { Host.TouchUp(id); phase = 2; t0 = f; log.Append($"{Time.time:0.00} lift health {sore.CurrentHealth} stunned {mars.IsStunned}\n"); }
-                }
-                if (phase == 2 && f - t0 > 20) phase = 0;
-                Host.Frame();
-                if (f % 50 == 0) log.Append(Host.Screen());
             }
-            var lm = GlobalObject.Instance.LeftPunchMetrics.Metrics(); var rm = GlobalObject.Instance.RightPunchMetrics.Metrics();
-            log.Append($"blocks {lm.MeleeAttacksBlocked} {rm.MeleeAttacksBlocked} thrown {lm.PunchesThrown} {rm.PunchesThrown}\n");
-            for (int i = 0; i < 20; i++) { Host.Run(1f); log.Append(Host.Screen()); }
-            log.Append("state " + Game.currentGame.CurrentState);
-            System.IO.File.WriteAllText("/tmp/mars/screens.txt", log.ToString() + "\nLOG\n" + sw.ToString());
+            Assert.True(stunned && hurtWhileStunned);
+            Assert.False(sore.IsAlive);
+            Assert.True(Host.RunUntil(() => Game.currentGame.CurrentState == GameState.MARS_COMPLETED, 12f));
+            Assert.False(mars.gameObject.activeInHierarchy);
+            Assert.True(Host.RunUntil(() => GameObject.Find("VictoryShard") != null, 5f));
+            SaveLoad.Load();
+            Assert.Equal(GameState.MARS_COMPLETED, Game.currentGame.CurrentState);
+        }
+
+        [Fact]
+        public void CombosAreDrawnEvenlyAndThrownAsNamedWhileStraightsReachTowardTheEarth() {
+            GameObject holder = new GameObject("Holder");
+            holder.SetActive(false);
+            MarsController mars = holder.AddComponent<MarsController>();
+            MethodInfo random = typeof(MarsController).GetMethod("RandomCombo", BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo attack = typeof(MarsController).GetMethod("AttackWithCombo", BindingFlags.Instance | BindingFlags.NonPublic);
+            var counts = new int[10];
+            for (int i = 0; i < 5000; i++) {
+                counts[(int)random.Invoke(mars, null)]++;
+            }
+            Assert.All(counts, n => Assert.InRange(n, 400, 600));
+            foreach (object combo in Enum.GetValues(random.ReturnType)) {
+                var thrown = (Func<System.Collections.IEnumerator>)attack.Invoke(mars, new[] { combo });
+                string expected = "_" + string.Join("_", combo.ToString().Split('_')
+                    .Select(p => p.Substring(0, 1) + p.Substring(1).ToLowerInvariant().Replace("str", "Str").Replace("hook", "Hook")));
+                Assert.Equal(expected, thrown.Method.Name);
+            }
+
+            int attacks = Enumerable.Range(0, 2000).Count(i => MarsBehavior.AttackOrDefend() == MarsBehavior.Action.ATTACK);
+            Assert.InRange(attacks, 900, 1100);
+
+            Transform shoulder = new GameObject("Shoulder").transform;
+            shoulder.position = new Vector2(-1f, 2f);
+            Assert.Equal(new Vector2(-1f + 4.35f, 2f + 5.8f), MarsPunchTargetting.RecalculateTarget(shoulder, new Vector2(2f, 6f)), new Near(0.001f));
+            Vector2 far = MarsPunchTargetting.RecalculateTarget(shoulder, new Vector2(-1f, -20f));
+            Assert.Equal(new Vector2(-1f, 2f - MarsPunchTargetting.REACH), far, new Near(0.001f));
+        }
+
+        [Fact]
+        public void TheSoreStunsAnAwakeMarsButHurtsAStunnedOneUntilItExplodes() {
+            MainOrbit.Load();
+            Host.Run(1f);
+            Transform orbit = UnityEngine.Object.Instantiate(MarsOrbit.Build(false)).transform;
+            GameObject mars = orbit.Find("Mars").gameObject;
+            mars.SetActive(true);
+            MarsController controller = mars.GetComponent<MarsController>();
+            MarsSore sore = mars.GetComponentInChildren<MarsSore>();
+            Animator face = mars.transform.Find("MarsPlanet").GetComponent<Animator>();
+
+            GameObject fist = Scene.Make("TestFist", null, 0f, -6f, "PlayerFist");
+            Rigidbody2D body = fist.Body(RigidbodyType2D.Dynamic);
+            fist.Add<CircleCollider2D>("m_Radius", 0.5f);
+            Damage damage = fist.Add<Damage>("damageAmount", 20f);
+            Action hit = () => {
+                body.position = (Vector2)sore.transform.position + Vector2.down * 3f;
+                for (int i = 0; i < 10; i++) {
+                    body.MovePosition((Vector2)sore.transform.position + Vector2.down * 0.88f);
+                    Host.Frame();
+                }
+                body.position = new Vector2(0f, -6f);
+                Host.Frames(2);
+            };
+
+            hit();
+            Assert.True(controller.IsStunned);
+            Assert.Equal(50f, sore.CurrentHealth);
+            Assert.True(mars.transform.Find("MarsPlanet/DizzyStars").gameObject.activeSelf);
+            Assert.True(sore.GetComponent<AudioSource>().isPlaying);
+            Assert.DoesNotContain("isHurt", face.FiredTriggers);
+
+            hit();
+            Assert.Equal(30f, sore.CurrentHealth);
+            Assert.Contains("isHurt", face.FiredTriggers);
+
+            damage.DamageAmount = 40f;
+            hit();
+            Assert.False(sore.IsAlive);
+            Assert.True(orbit.Find("MarsExplosion").gameObject.activeSelf);
+            Assert.False(mars.transform.Find("LeftFist").GetComponent<Collider2D>().enabled);
+            Assert.Equal(RigidbodyType2D.Static, mars.transform.Find("RightFist").GetComponent<Rigidbody2D>().bodyType);
+            Assert.Contains("isDefeated", mars.GetComponent<Animator>().FiredTriggers);
+            Host.Run(4.6f);
+            Assert.False(mars.activeSelf);
+        }
+
+        /// <summary>From the main menu with Venus beaten, through orbit select to Mars's page, and into the Mars orbit.</summary>
+        private static GameObject ToMars() {
+            Play.Save(GameState.VENUS_COMPLETED);
+            Play.Start();
+            Play.Punch(true, new Vector2(-2f, 1.5f));
+            Assert.True(Host.RunUntil(() => !GlobalObject.Instance.LeftInput.IsHeldAtHome && !GlobalObject.Instance.RightInput.IsHeldAtHome, 20f));
+            Host.Run(2f);
+            for (int page = 0; page < 2; page++) {
+                Play.Punch(false, new Vector2(3f, 0f));
+                Host.Run(3f);
+            }
+            Play.Punch(true, new Vector2(-0.5f, 0.5f));
+            GameObject orbit = null;
+            Assert.True(Host.RunUntil(() => (orbit = GameObject.Find("MarsOrbit(Clone)")) != null, 2f));
+            return orbit;
+        }
+
+        private static bool Below(Transform sore, Transform planet) {
+            return sore.position.y < planet.position.y - 0.9f;
+        }
+
+        private static GameObject[] Active(EnemyType type) {
+            return GlobalObject.Instance.EnemyPoolManager.GetPoolFor(type).GetActiveObjects().ToArray();
+        }
+
+        private static GameObject[] Effects(EffectType type) {
+            return GlobalObject.Instance.GeneralEffectsPoolManager.GetPoolFor(type).GetActiveObjects().ToArray();
+        }
+
+        private static GameObject[] Shots() {
+            return GlobalObject.Instance.ShotPoolManager.GetPoolFor(Projectile.ShotType.MARS_SHOT).GetActiveObjects().ToArray();
+        }
+
+        private sealed class Near : System.Collections.Generic.IEqualityComparer<Vector2>, System.Collections.Generic.IEqualityComparer<float> {
+            private readonly float tolerance;
+            public Near(float tolerance) { this.tolerance = tolerance; }
+            public bool Equals(Vector2 a, Vector2 b) { return Vector2.Distance(a, b) <= tolerance; }
+            public bool Equals(float a, float b) { return Mathf.Abs(a - b) <= tolerance; }
+            public int GetHashCode(Vector2 v) { return 0; }
+            public int GetHashCode(float v) { return 0; }
         }
     }
 }

@@ -74,5 +74,21 @@ namespace LanleVo.Tests {
             Host.TouchUp(id);
             Host.Run(0.6f);
         }
+    
+        /// <summary>
+        /// From the main menu to a stage, as a player goes: punches Start, turns orbit select's pages
+        /// with the forward rotator to the stage's page, punches it and waits for the stage to load.
+        /// The stage must be unlocked by the saved progress.
+        /// </summary>
+        public static void Choose(Orbit orbit) {
+            Punch(true, new Vector2(-2f, 1.5f));
+            Host.Run(5f);
+            for (int page = 0; page < orbit - Orbit.MercuryOrbit; page++) {
+                Punch(false, new Vector2(3f, 0f));
+                Host.Run(1f);
+            }
+            Punch(true, new Vector2(-0.5f, 0.5f));
+            Host.Run(2f);
+        }
     }
 }

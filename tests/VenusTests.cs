@@ -5,6 +5,8 @@ using Xunit;
 
 using LanleVo.Enemy;
 using LanleVo.Health;
+using LanleVo.Progress;
+using LanleVo.Projectile;
 using LanleVo.Start;
 using LanleVo.Util;
 
@@ -13,6 +15,73 @@ namespace LanleVo.Tests {
     public class VenusTests {
 
         public VenusTests() { Play.Fresh(); }
+
+        [Fact]
+        public void MinorEnemiesArriveShootAndElectrocute() {
+            Play.Save(GameState.MERCURY_COMPLETED);
+            ChooseVenus();
+            Animator arm = GameObject.Find("LeftUpperArm").GetComponent<Animator>();
+            Animator planet = GameObject.Find("Planet").GetComponent<Animator>();
+            Play.Touch(1, MainOrbit.LEFT_FIST_HOME);
+            Play.Move(1, new Vector2(-0.9f, 0.5f));
+            Assert.True(Host.RunUntil(() => Active(EnemyType.ELECTRIC_METEOR).Any(), 5f));
+            GameObject meteor = Active(EnemyType.ELECTRIC_METEOR).Single();
+            Assert.True(Host.RunUntil(() => !meteor.activeSelf, 4f));
+            Assert.Contains("isElectrocuted", arm.FiredTriggers);
+            Assert.Contains("isElectrocuted", planet.FiredTriggers);
+            Host.TouchUp(1);
+            Host.Run(0.5f);
+            Assert.True(GlobalObject.Instance.EarthHealth.CurrentHealth < 100f);
+
+            Assert.True(Host.RunUntil(() => Active(EnemyType.ALTERNATING_ELECTRIC_METEOR).Any(), 5f));
+            meteor = Active(EnemyType.ELECTRIC_METEOR).Single();
+            Assert.Equal(6f, meteor.transform.position.y, 1);
+            Assert.InRange(Mathf.Abs(meteor.transform.position.x), 0.75f, 1.75f);
+            Assert.True(meteor.GetComponent<LinearController>().enabled);
+
+            Assert.True(Host.RunUntil(() => Active(EnemyType.STATION_SHOOTER_SESSION_1).Any(), 5f));
+            GameObject shooter = Active(EnemyType.STATION_SHOOTER).Single();
+            Assert.True(Host.RunUntil(() => Shots().Any(), 5f));
+            Assert.Equal(3.75f, shooter.transform.position.y, 0);
+            Assert.True(Host.RunUntil(() => Active(EnemyType.DECOY_ELECTRIC_METEOR).Any(), 3f));
+            GameObject shot = Shots().First();
+            int electrocuted = planet.FiredTriggers.Count(t => t == "isElectrocuted");
+            float earth = GlobalObject.Instance.EarthHealth.CurrentHealth;
+            Assert.True(Host.RunUntil(() => !shot.activeSelf, 4f));
+            Host.Run(0.5f);
+            Assert.True(planet.FiredTriggers.Count(t => t == "isElectrocuted") > electrocuted);
+            Assert.True(GlobalObject.Instance.EarthHealth.CurrentHealth < earth);
+        }
+
+        [Fact]
+        public void VenusFightsUntilPunchesBringItDownAndItsFallIsSaved() {
+            Play.Save(GameState.MERCURY_COMPLETED);
+            ChooseVenus();
+            Scene.Set(GlobalObject.Instance.EarthHealth, "testing", true);
+            GameObject venus = GameObject.Find("VenusOrbit(Clone)").transform.Find("Venus").gameObject;
+            Assert.True(Host.RunUntil(() => venus.activeSelf, 40f));
+            Assert.True(Host.RunUntil(() => venus.transform.position.y < 3.75f, 8f));
+            Assert.True(Host.RunUntil(() => Active(EnemyType.ELECTRIC_METEOR).Concat(Active(EnemyType.DECOY_ELECTRIC_METEOR)).Any(), 5f));
+
+            VenusHealth health = venus.GetComponent<VenusHealth>();
+            GameObject explosion = GameObject.Find("VenusOrbit(Clone)").transform.Find("VenusExplosion").gameObject;
+            float lowest = venus.transform.position.y;
+            for (int punch = 0; punch < 12 && health.CurrentHealth > 0f; punch++) {
+                float before = health.CurrentHealth;
+                Vector2 at = venus.transform.position;
+                Play.Punch(at.x < 0f, at);
+                System.IO.File.AppendAllText("/tmp/venus/boss.txt", $"{Time.time:0.0} at={at} hp {before} -> {health.CurrentHealth}\n");
+                lowest = Mathf.Min(lowest, venus.transform.position.y);
+            }
+            Assert.True(health.CurrentHealth <= 0f);
+            Assert.True(explosion.activeSelf);
+            Assert.True(venus.activeSelf);
+            Assert.Equal(RigidbodyType2D.Dynamic, venus.GetComponent<Rigidbody2D>().bodyType);
+            Assert.True(Host.RunUntil(() => !venus.activeSelf, 6f));
+            Assert.True(Host.RunUntil(() => GameObject.Find("VictoryShard") != null, 6f));
+            SaveLoad.Load();
+            Assert.Equal(GameState.VENUS_COMPLETED, Game.currentGame.CurrentState);
+        }
 
         [Fact]
         public void VenusTakesPunchesAndDeflectedMeteorsButNotItsOwnElectricity() {
@@ -44,24 +113,25 @@ namespace LanleVo.Tests {
             Assert.Equal(85f, health.CurrentHealth);
         }
 
-        [Fact]
-        public void ScratchHard() {
-            LanleVo.Progress.Game.currentGame = new LanleVo.Progress.Game();
-            Scene.Set(LanleVo.Progress.Game.currentGame, "currentState", LanleVo.Progress.GameState.MERCURY_COMPLETED);
-            Scene.Set(LanleVo.Progress.Game.currentGame, "currentMode", LanleVo.Progress.GameMode.HARD);
-            LanleVo.Progress.SaveLoad.Save();
-            var sw = new System.IO.StringWriter();
-            Host.Output = sw;
-            MainOrbit.Load();
-            Host.Run(15f);
-            GlobalObject.Instance.ApplicationManager.LoadOrbit(Orbit.VenusOrbit);
-            Scene.Set(GlobalObject.Instance.EarthHealth, "testing", true);
-            for (int i = 0; i < 25; i++) { Host.Run(2f);
-                var v = GameObject.Find("Venus");
-                string vs = v == null ? "-" : $"{v.transform.position} hp={v.GetComponent<VenusHealth>().CurrentHealth}";
-                System.IO.File.AppendAllText("/tmp/venus/hard.txt", $"{Time.time:0.0} venus={vs} enemies={string.Join(",", GlobalObject.Instance.EnemyPoolManager.AllActiveEnemies().Select(e => e.name + e.transform.position))}\n");
-            }
-            System.IO.File.AppendAllText("/tmp/venus/hard.txt", sw.ToString());
+        /// <summary>From the main menu through orbit select to the Venus page, and into the orbit.</summary>
+        private static void ChooseVenus() {
+            Play.Start();
+            Play.Punch(true, new Vector2(-2f, 1.5f));
+            Assert.True(Host.RunUntil(() => GlobalObject.Instance.LeftInput.IsReady && !GlobalObject.Instance.LeftInput.IsHeldAtHome, 20f));
+            Host.Run(1f);
+            Play.Punch(false, new Vector2(3f, 0f));
+            Host.Run(3f);
+            Play.Punch(true, new Vector2(-0.5f, 0.5f));
+            Assert.True(Host.RunUntil(() => GameObject.Find("VenusOrbit(Clone)") != null, 2f));
+            Assert.True(Host.RunUntil(() => !GlobalObject.Instance.LeftInput.IsHeldAtHome && !GlobalObject.Instance.RightInput.IsHeldAtHome, 3f));
+        }
+
+        private static GameObject[] Active(EnemyType type) {
+            return GlobalObject.Instance.EnemyPoolManager.GetPoolFor(type).GetActiveObjects().ToArray();
+        }
+
+        private static GameObject[] Shots() {
+            return Object.FindObjectsOfType<Shot>().Select(s => s.gameObject).ToArray();
         }
 
         private static void Hit(GameObject target, string tag, float damage) {

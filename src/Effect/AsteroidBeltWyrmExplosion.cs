@@ -34,6 +34,9 @@ namespace LanleVo.Effect {
             StartCoroutine(_Explode());
         }
 
+        private void OnDisable() {
+        }
+
         /// <summary>
         /// Stages run in a fixed order, each after the previous wait: bursts, then all three
         /// radials together, then rings, then the cover.

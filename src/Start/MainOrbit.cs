@@ -158,8 +158,8 @@ namespace LanleVo.Start {
         }
 
         /// <summary>
-        /// One arm: its segments (shoulder, upper arm, elbow, lower arm), the fist and the touch area
-        /// on its half of the screen. Returns the segments' animators.
+        /// One arm: its segments (shoulder, upper arm, elbow, lower arm) and the fist, which hide with
+        /// the Earth, and the touch area on its half of the screen. Returns the segments' animators.
         /// </summary>
         private static Animator[] BuildArm(GameObject scene, string side, Vector2 home, float areaLeft,
                                            GameObject earth, Rigidbody2D earthBody, Collider2D earthCollider) {
@@ -168,14 +168,14 @@ namespace LanleVo.Start {
             var animators = new Animator[names.Length];
             for (int i = 0; i < names.Length; i++) {
                 float t = (i + 1f) / (names.Length + 1f);
-                GameObject segment = Scene.Make(side + names[i], scene,
-                    Mathf.Lerp(EARTH_HOME.x, home.x, t), Mathf.Lerp(EARTH_HOME.y, home.y, t));
+                Vector2 at = Vector2.Lerp(Vector2.zero, home - EARTH_HOME, t);
+                GameObject segment = Scene.Make(side + names[i], earth, at.x, at.y);
                 segment.Add<SpriteRenderer>();
                 bodies[i] = segment.Body(RigidbodyType2D.Kinematic);
                 animators[i] = segment.Add<Animator>();
             }
 
-            GameObject fistObject = Scene.Make(side + "Fist", scene, home.x, home.y, TagsAndStrings.PLAYER_FIST);
+            GameObject fistObject = Scene.Make(side + "Fist", earth, home.x - EARTH_HOME.x, home.y - EARTH_HOME.y, TagsAndStrings.PLAYER_FIST);
             fistObject.Add<SpriteRenderer>();
             Rigidbody2D fistBody = fistObject.Body(RigidbodyType2D.Dynamic);
             CircleCollider2D fistCollider = fistObject.Add<CircleCollider2D>("m_Radius", 0.5f);

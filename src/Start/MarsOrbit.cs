@@ -29,12 +29,12 @@ namespace LanleVo.Start {
         public static GameObject Build(bool hard) {
             Physics2D.IgnoreLayerCollision(Layer.BOSS, Layer.BOSS);
             GameObject orbit = Scene.Prefab(hard ? "MarsOrbitHard" : "MarsOrbit");
-            AudioSource theme = orbit.Sound("MarsTheme", 30f);
+            AudioSource theme = orbit.Sound("MarsTheme", 24f);
             AudioSource bossTheme = orbit.Sound("MarsBossTheme", 40f, 1f, true);
 
             GameObject background = Shown("MarsBackground", orbit, 0f, 8f, new Vector2(9f, 32f));
             background.Add<VerticalBackgroundScroller>("tileSizeY", 16f, "rateOfChange", 0.1f, "backgroundTempo", new BackgroundTempo[] {
-                Scene.Value<BackgroundTempo>("time", 0f, "speed", 1f), Scene.Value<BackgroundTempo>("time", 15f, "speed", 2f) });
+                Scene.Value<BackgroundTempo>("time", 0f, "speed", 1f), Scene.Value<BackgroundTempo>("time", 12f, "speed", 2f) });
 
             GameObject intro = Shown("MarsIntro", orbit, 0f, 2f, new Vector2(4f, 1f));
             intro.Add<OrbitIntroduction>("myAnimator", intro.Add<Animator>());
@@ -63,20 +63,20 @@ namespace LanleVo.Start {
             WaitTime fireRate = hard ? WaitTime.ONE : WaitTime.ONE_500;
             TempoTime[] easy = {
                 At(2f, Falling(EnemyType.CRYSTAL, -1.5f, 2f), Falling(EnemyType.CRYSTAL, 1.5f, 2f)),
-                At(5f, Shooter(0f, fireRate)),
-                At(9f, Arc()),
-                At(12f, Mine(-2f), Mine(2f)),
-                At(15f, Shooter(-2f, fireRate), Shooter(2f, fireRate)),
-                At(18f, Arc()),
-                At(21f, Falling(EnemyType.CRYSTAL, -2.5f, 2f), Falling(EnemyType.CRYSTAL, 0f, 2f), Falling(EnemyType.CRYSTAL, 2.5f, 2f), Mine(0f))
+                At(4f, Shooter(0f, fireRate)),
+                At(7f, Arc()),
+                At(9f, Mine(-2f), Mine(2f)),
+                At(12f, Shooter(-2f, fireRate), Shooter(2f, fireRate)),
+                At(14f, Arc()),
+                At(16f, Falling(EnemyType.CRYSTAL, -2.5f, 2f), Falling(EnemyType.CRYSTAL, 0f, 2f), Falling(EnemyType.CRYSTAL, 2.5f, 2f), Mine(0f))
             };
             if (!hard) {
                 return easy;
             }
             TempoTime[] more = new TempoTime[easy.Length + 2];
             easy.CopyTo(more, 0);
-            more[easy.Length] = At(24f, Shooter(-1.5f, fireRate), Shooter(1.5f, fireRate), Arc());
-            more[easy.Length + 1] = At(26f, Mine(-1f), Mine(1f), Falling(EnemyType.CRYSTAL, 0f, 3f));
+            more[easy.Length] = At(18f, Shooter(-1.5f, fireRate), Shooter(1.5f, fireRate), Arc());
+            more[easy.Length + 1] = At(20f, Mine(-1f), Mine(1f), Falling(EnemyType.CRYSTAL, 0f, 3f));
             return more;
         }
 

@@ -19,6 +19,7 @@ namespace UnityEngine {
         private static HashSet<MonoBehaviour> enabledOnes = new HashSet<MonoBehaviour>();
         private static HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
         private static List<Coroutine> coroutines = new List<Coroutine>();
+        private static List<IFrameTick> ticking = new List<IFrameTick>();
         private static List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
@@ -29,6 +30,7 @@ namespace UnityEngine {
             enabledOnes = new HashSet<MonoBehaviour>();
             started = new HashSet<MonoBehaviour>();
             coroutines = new List<Coroutine>();
+            ticking = new List<IFrameTick>();
             toDestroy = new List<KeyValuePair<Object, float>>();
             Time.time = 0f;
             Time.frameCount = 0;
@@ -42,6 +44,7 @@ namespace UnityEngine {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = owner;
             owner.ComponentList.Add(c);
+            if (c is IFrameTick tick) ticking.Add(tick);
             return c;
         }
 
@@ -272,11 +275,10 @@ namespace UnityEngine {
             CallAll("FixedUpdate");
             Physics2D.Simulate(Time.fixedDeltaTime);
             ResumeCoroutines(true);
-            foreach (GameObject go in LiveObjects()) {
-                if (!go.activeInHierarchy) continue;
-                foreach (IFrameTick tick in go.ComponentList.OfType<IFrameTick>().ToArray()) {
-                    if (!(tick is Behaviour b) || b.enabled) tick.FrameTick(Time.deltaTime);
-                }
+            ticking.RemoveAll(tick => ((Component)tick).destroyed);
+            foreach (IFrameTick tick in ticking.ToArray()) {
+                var c = (Component)tick;
+                if (!c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)) tick.FrameTick(Time.deltaTime);
             }
             CallAll("Update");
             ResumeCoroutines(false);
