@@ -52,19 +52,19 @@ namespace LanleVo.Tests {
             float end = Time.time + 20f;
             GameObject[] messages = { Find(ending, "GuardianMessage1"), Find(ending, "GuardianMessage2"), Find(ending, "GuardianMessage3") };
             float[] shown = new float[3];
-            float lastHidden = 0f;
+            float lastShown = 0f;
             while (!Find(ending, "JupiterBackground").activeSelf && Time.time < end) {
                 Host.Frame();
                 for (int i = 0; i < messages.Length; i++) {
                     if (messages[i].activeSelf) {
                         Assert.Single(messages, m => m.activeSelf);
                         shown[i] += Time.deltaTime;
-                        lastHidden = Time.time;
+                        lastShown = Time.time;
                     }
                 }
             }
             Assert.Equal(new[] { 1f, 0.02f, 2.5f }, shown, (a, b) => Mathf.Abs(a - b) < 0.03f);
-            Assert.InRange(Time.time - lastHidden, 1.9f, 2.1f);
+            Assert.InRange(Time.time - lastShown, 1.9f, 2.1f);
         }
 
         private static GameObject Find(GameObject root, string name) {

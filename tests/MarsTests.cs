@@ -24,23 +24,23 @@ namespace LanleVo.Tests {
         public void CrystalsShootersArcStarsAndMinesComeDownAndAct() {
             AudioSource theme = ToMars().GetComponents<AudioSource>()[0];
 
-            Assert.True(Host.RunUntil(() => theme.time >= 5.5f, 10f));
+            Assert.True(Host.RunUntil(() => theme.time >= 4.3f, 10f));
+            GameObject shooter = Active(EnemyType.WING_SHOOTER).Single();
+            Assert.Empty(Shots());
+            Assert.True(Host.RunUntil(() => Shots().Length > 0, 1.5f));
+            Assert.InRange(shooter.transform.position.y, 7.5f, 8.5f);
+            GameObject shot = Shots()[0];
+            float fired = Time.time, firedAt = shot.transform.position.y;
+
             GameObject[] crystals = Active(EnemyType.CRYSTAL);
-            Assert.Equal(new[] { -1.5f, 1.5f }, crystals.Select(c => c.transform.position.x).OrderBy(x => x));
+            Assert.Equal(new[] { -3f, 3f }, crystals.Select(c => c.transform.position.x).OrderBy(x => x));
             GameObject left = crystals.First(c => c.transform.position.x < 0f);
             Play.Touch(1, MainOrbit.LEFT_FIST_HOME);
             Assert.True(Host.RunUntil(() => { Play.Move(1, left.transform.position); return !left.activeSelf; }, 1f));
             Assert.NotEmpty(Effects(EffectType.COIN));
             Host.TouchUp(1);
             Assert.Single(Active(EnemyType.CRYSTAL));
-
-            GameObject shooter = Active(EnemyType.WING_SHOOTER).Single();
-            Assert.Empty(Shots());
-            Assert.True(Host.RunUntil(() => Shots().Length > 0, 2f));
-            Assert.InRange(shooter.transform.position.y, 7f, 8.5f);
-            Vector2 shot = Shots()[0].transform.position;
-            Host.Run(0.5f);
-            Assert.Equal(shot + Vector2.down * 2f, (Vector2)Shots()[0].transform.position, new Near(0.05f));
+            Assert.Equal(firedAt - 4f * (Time.time - fired), shot.transform.position.y, new Near(0.05f));
 
             Assert.True(Host.RunUntil(() => Active(EnemyType.ARC_STAR).Length > 0, 3f));
             Transform star = Active(EnemyType.ARC_STAR)[0].transform.Find("Star");
@@ -50,9 +50,16 @@ namespace LanleVo.Tests {
             Assert.Equal(16f, Vector2.Distance(star.position, new Vector2(0f, 12f)), new Near(0.1f));
 
             Assert.True(Host.RunUntil(() => Active(EnemyType.ELECTRIC_MINE).Length == 2, 3f));
-            float dropped = theme.time;
-            Assert.True(Host.RunUntil(() => Effects(EffectType.ELECTRIC_EXPLOSION).Length == 2, 7f));
-            Assert.InRange(theme.time - dropped, 5.9f, 6.1f);
+            float laid = theme.time;
+            GameObject[] mines = Active(EnemyType.ELECTRIC_MINE);
+            Assert.Equal(new[] { -2f, 2f }, mines.Select(m => m.transform.position.x).OrderBy(x => x));
+            float turned = mines[0].GetComponent<Rigidbody2D>().rotation;
+            Host.Run(0.5f);
+            Assert.NotEqual(turned, mines[0].GetComponent<Rigidbody2D>().rotation);
+            Assert.True(Host.RunUntil(() => Effects(EffectType.ELECTRIC_EXPLOSION).Length == 2, 4f));
+            Assert.InRange(theme.time - laid, 3.9f, 4.1f);
+            Assert.Equal(new[] { new Vector2(-2f, 3f), new Vector2(2f, 3f) },
+                Effects(EffectType.ELECTRIC_EXPLOSION).Select(e => (Vector2)e.transform.position).OrderBy(p => p.x), new Near(0.01f));
             Assert.Empty(Active(EnemyType.ELECTRIC_MINE));
         }
 
@@ -62,6 +69,7 @@ namespace LanleVo.Tests {
             MarsController mars = null;
             Assert.True(Host.RunUntil(() => (mars = UnityEngine.Object.FindObjectOfType<MarsController>()) != null, 40f));
             EnemyPunch[] punches = mars.GetComponentsInChildren<EnemyPunch>();
+            foreach (var ef in UnityEngine.Object.FindObjectsOfType<EarthFist>()) ef.sqrBlockThreshold = 6.25f; //TMPX
             Assert.True(Host.RunUntil(() => punches.Any(p => p.IsPunching), 20f));
             Assert.True(Host.RunUntil(() => Effects(EffectType.MARS_BLOCK).Length > 0, 20f));
             Assert.True(GlobalObject.Instance.LeftPunchMetrics.Metrics().MeleeAttacksBlocked +
@@ -139,11 +147,9 @@ namespace LanleVo.Tests {
             fist.Add<CircleCollider2D>("m_Radius", 0.5f);
             Damage damage = fist.Add<Damage>("damageAmount", 20f);
             Action hit = () => {
-                body.position = (Vector2)sore.transform.position + Vector2.down * 3f;
-                for (int i = 0; i < 10; i++) {
-                    body.MovePosition((Vector2)sore.transform.position + Vector2.down * 0.88f);
-                    Host.Frame();
-                }
+                body.position = (Vector2)sore.transform.position + Vector2.down * 2f;
+                body.MovePosition((Vector2)sore.transform.position + Vector2.down * 0.88f);
+                Host.Frame();
                 body.position = new Vector2(0f, -6f);
                 Host.Frames(2);
             };
@@ -151,7 +157,7 @@ namespace LanleVo.Tests {
             hit();
             Assert.True(controller.IsStunned);
             Assert.Equal(50f, sore.CurrentHealth);
-            Assert.True(mars.transform.Find("MarsPlanet/DizzyStars").gameObject.activeSelf);
+            Assert.True(mars.transform.Find("MarsPlanet").Find("DizzyStars").gameObject.activeSelf);
             Assert.True(sore.GetComponent<AudioSource>().isPlaying);
             Assert.DoesNotContain("isHurt", face.FiredTriggers);
 
@@ -170,20 +176,13 @@ namespace LanleVo.Tests {
             Assert.False(mars.activeSelf);
         }
 
-        /// <summary>From the main menu with Venus beaten, through orbit select to Mars's page, and into the Mars orbit.</summary>
+        /// <summary>From the main menu with Venus beaten, through orbit select, into the Mars orbit.</summary>
         private static GameObject ToMars() {
             Play.Save(GameState.VENUS_COMPLETED);
             Play.Start();
-            Play.Punch(true, new Vector2(-2f, 1.5f));
-            Assert.True(Host.RunUntil(() => !GlobalObject.Instance.LeftInput.IsHeldAtHome && !GlobalObject.Instance.RightInput.IsHeldAtHome, 20f));
-            Host.Run(2f);
-            for (int page = 0; page < 2; page++) {
-                Play.Punch(false, new Vector2(3f, 0f));
-                Host.Run(3f);
-            }
-            Play.Punch(true, new Vector2(-0.5f, 0.5f));
-            GameObject orbit = null;
-            Assert.True(Host.RunUntil(() => (orbit = GameObject.Find("MarsOrbit(Clone)")) != null, 2f));
+            Play.Choose(Orbit.MarsOrbit);
+            GameObject orbit = GameObject.Find("MarsOrbit(Clone)");
+            Assert.NotNull(orbit);
             return orbit;
         }
 

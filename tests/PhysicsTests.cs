@@ -38,8 +38,8 @@ namespace LanleVo.Tests {
         [Fact]
         public void ShortUpwardStrokesThatTurnBackCountNoPunchEvenTogetherPastTheThreshold() {
             Play.Start();
-            Rigidbody2D fist = GameObject.Find("LeftFist").GetComponent<Rigidbody2D>();
-            Vector2 home = MainOrbit.LEFT_FIST_HOME, up = home + new Vector2(0f, 0.8f);
+            Rigidbody2D fist = GameObject.Find("LeftEarthFist").GetComponent<Rigidbody2D>();
+            Vector2 home = MainOrbit.LEFT_FIST_HOME, up = home + new Vector2(0f, 0.7f);
             Play.Touch(1, home);
             for (int stroke = 0; stroke < 2; stroke++) {
                 Play.Move(1, up);

@@ -43,7 +43,7 @@ namespace LanleVo.Tests {
         [Fact]
         public void ADragMovesTheFistWithinItsBoundaryThenItSpringsHomeAndTiltWeavesTheEarth() {
             Play.Start();
-            Rigidbody2D fist = GameObject.Find("LeftFist").GetComponent<Rigidbody2D>();
+            Rigidbody2D fist = GameObject.Find("LeftEarthFist").GetComponent<Rigidbody2D>();
             Vector2 home = fist.position;
             Play.Touch(1, home + Vector2.down);
             Play.Move(1, new Vector2(-4f, -3f));

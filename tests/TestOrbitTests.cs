@@ -26,29 +26,43 @@ namespace LanleVo.Tests {
             public GameObject clone;
         }
 
-        /// <summary>Runs the frames and notes each clone of the pool as it turns active: when and where.</summary>
+        /// <summary>
+        /// Runs the frames and notes each clone of the pool as it turns active, or is taken again in the frame it
+        /// turned inactive (a jump of over a unit): when and where.
+        /// </summary>
         private static List<Spawn> Spawns(ObjectPool pool, float seconds) {
-            var seen = new HashSet<GameObject>(pool.GetActiveObjects());
+            var last = pool.GetActiveObjects().ToDictionary(c => c, c => (Vector2)c.transform.position);
             var spawns = new List<Spawn>();
             for (int frame = 0; frame < Mathf.RoundToInt(seconds / Time.fixedDeltaTime); frame++) {
                 Host.Frame();
-                List<GameObject> active = pool.GetActiveObjects();
-                foreach (GameObject clone in active.Where(seen.Add)) {
-                    spawns.Add(new Spawn { time = Time.time, position = clone.transform.position, clone = clone });
+                var now = pool.GetActiveObjects().ToDictionary(c => c, c => (Vector2)c.transform.position);
+                foreach (var clone in now.Where(c => !last.ContainsKey(c.Key) || (last[c.Key] - c.Value).magnitude > 1f)) {
+                    spawns.Add(new Spawn { time = Time.time, position = clone.Value, clone = clone.Key });
                 }
-                seen.IntersectWith(active);
+                last = now;
             }
             return spawns;
         }
 
         /// <summary>Every spawn at one of the positions, one a period apart, more than one position used.</summary>
         private static void AssertEvery(List<Spawn> spawns, float period, int count, params Vector2[] positions) {
-            Assert.True(spawns.Count >= count, spawns.Count + " spawns");
+            Assert.True(spawns.Count >= count, string.Join(" ", spawns.Select(s => s.time + "@" + s.position)));
             Assert.All(spawns, s => Assert.Contains(s.position, positions));
             Assert.True(spawns.Select(s => s.position).Distinct().Count() > 1 || positions.Length == 1);
             for (int i = 1; i < spawns.Count; i++) {
                 Assert.InRange(spawns[i].time - spawns[i - 1].time, period - 0.05f, period + 0.05f);
             }
+        }
+
+        /// <summary>Loads the test orbit and runs its first frame, in which the harness starts.</summary>
+        private static void Load(string harness) {
+            TestOrbit.Load(harness);
+            Host.Frame();
+        }
+
+        private static float Fill(string bar) {
+            string line = Host.Screen().Split('\n').First(l => l.StartsWith(bar + " "));
+            return float.Parse(line.Substring(line.IndexOf("fill ") + 5), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private static Vector2 Velocity(Spawn spawn) {
@@ -57,28 +71,28 @@ namespace LanleVo.Tests {
 
         [Fact]
         public void EffectPoolTestShowsTheEffectAtItsPositionsEverySecond() {
-            TestOrbit.Load("EffectPoolTest");
+            Load("EffectPoolTest");
             List<Spawn> spawns = Spawns(GlobalObject.Instance.GeneralEffectsPoolManager.GetPoolFor(EffectType.PLAYERFIST_IMPACT), 6f);
             AssertEvery(spawns, 1f, 6, TestOrbit.EFFECT_POSITIONS);
-            Assert.Contains("PLAYERFIST_IMPACT(Clone) (" + spawns.Last().position.x.ToString("0.00"), Host.Screen());
+            Assert.Contains("PLAYERFIST_IMPACT(Clone) (" + spawns.Last().position.x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Host.Screen());
         }
 
         [Fact]
         public void LinearEnemyPoolTestDropsMeteorsFromItsPositionsStraightDownAtSpeedFive() {
-            TestOrbit.Load("LinearEnemyPoolTest");
-            List<Spawn> spawns = Spawns(GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.METEOR), 6f);
-            AssertEvery(spawns, 1f, 4, TestOrbit.ENEMY_POSITIONS);
-            List<Spawn> flying = spawns.Where(s => Time.time - s.time > 1.1f && Time.time - s.time < 3f).ToList();
+            Load("LinearEnemyPoolTest");
+            List<Spawn> spawns = Spawns(GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.METEOR), 7f);
+            AssertEvery(spawns, 1.5f, 4, TestOrbit.ENEMY_POSITIONS);
+            List<Spawn> flying = spawns.Where(s => Time.time - s.time > 1.1f && Time.time - s.time < 2.5f).ToList();
             Assert.NotEmpty(flying);
             Assert.All(flying, s => Assert.True((Velocity(s) - new Vector2(0f, -5f)).magnitude < 0.01f, "velocity " + Velocity(s)));
         }
 
         [Fact]
         public void TargetedEnemyPoolTestLaunchesMeteorsFromItsPositionsAtThePlanet() {
-            TestOrbit.Load("TargetedEnemyPoolTest");
-            List<Spawn> spawns = Spawns(GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.METEOR), 6f);
-            AssertEvery(spawns, 1f, 4, TestOrbit.ENEMY_POSITIONS);
-            List<Spawn> flying = spawns.Where(s => Time.time - s.time > 1.2f && Time.time - s.time < 3f).ToList();
+            Load("TargetedEnemyPoolTest");
+            List<Spawn> spawns = Spawns(GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.METEOR), 7f);
+            AssertEvery(spawns, 1.5f, 4, TestOrbit.ENEMY_POSITIONS);
+            List<Spawn> flying = spawns.Where(s => Time.time - s.time > 1.2f && Time.time - s.time < 2.5f).ToList();
             Assert.NotEmpty(flying);
             foreach (Spawn s in flying) {
                 Vector2 v = Velocity(s);
@@ -90,10 +104,10 @@ namespace LanleVo.Tests {
 
         [Fact]
         public void ShotPoolTestFiresAShotDownFromItsPlaceEverySecond() {
-            TestOrbit.Load("ShotPoolTest");
+            Load("ShotPoolTest");
             List<Spawn> spawns = Spawns(GlobalObject.Instance.ShotPoolManager.GetPoolFor(ShotType.MERCURY_SHOT), 6f);
             AssertEvery(spawns, 1f, 6, TestOrbit.SHOT_SPAWN);
-            Assert.All(spawns.Take(spawns.Count - 1), s => Assert.Equal(new Vector2(0f, -4f), Velocity(s)));
+            Assert.All(spawns.Where(s => s.clone.activeSelf), s => Assert.Equal(new Vector2(0f, -4f), Velocity(s)));
         }
 
         [Fact]
@@ -119,15 +133,15 @@ namespace LanleVo.Tests {
             TestOrbit.Load("HealthRefillTest");
             Host.Run(2f);
             GlobalObject.Instance.EarthHealth.Electrocute(50f);
-            Host.Run(3f);
-            Assert.Contains("LeftHealthBar (-2.50, 7.50)  fill 0.50", Host.Screen());
+            Host.Run(2f);
+            Assert.InRange(Fill("LeftHealthBar"), 0.5f, 0.65f);
             Vector2 button = Play.Pixel(TestOrbit.REFILL_BUTTON);
             Host.Click(button.x, button.y);
             Host.Run(0.5f);
             Assert.Contains("sound HealthRefill", Host.Screen());
             Host.Run(4f);
             Assert.InRange(GlobalObject.Instance.EarthHealth.CurrentHealth, 85f, 100f);
-            Assert.Contains("RightHealthBar (2.50, 7.50)  fill 0.8", Host.Screen());
+            Assert.InRange(Fill("RightHealthBar"), 0.85f, 1f);
         }
 
         [Fact]

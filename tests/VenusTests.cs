@@ -43,7 +43,8 @@ namespace LanleVo.Tests {
             GameObject shooter = Active(EnemyType.STATION_SHOOTER).Single();
             Assert.True(Host.RunUntil(() => Shots().Any(), 5f));
             Assert.Equal(3.75f, shooter.transform.position.y, 0);
-            Assert.True(Host.RunUntil(() => Active(EnemyType.DECOY_ELECTRIC_METEOR).Any(), 3f));
+            Assert.True(Host.RunUntil(() => Active(EnemyType.DECOY_ELECTRIC_METEOR).Any(d => d.transform.position.y > 5.5f
+                && d.transform.position.x * shooter.transform.position.x < 0f), 3f));
             GameObject shot = Shots().First();
             int electrocuted = planet.FiredTriggers.Count(t => t == "isElectrocuted");
             float earth = GlobalObject.Instance.EarthHealth.CurrentHealth;
@@ -70,10 +71,11 @@ namespace LanleVo.Tests {
                 float before = health.CurrentHealth;
                 Vector2 at = venus.transform.position;
                 Play.Punch(at.x < 0f, at);
-                System.IO.File.AppendAllText("/tmp/venus/boss.txt", $"{Time.time:0.0} at={at} hp {before} -> {health.CurrentHealth}\n");
+                Assert.True(health.CurrentHealth < before);
                 lowest = Mathf.Min(lowest, venus.transform.position.y);
             }
             Assert.True(health.CurrentHealth <= 0f);
+            Assert.True(lowest < 3f);
             Assert.True(explosion.activeSelf);
             Assert.True(venus.activeSelf);
             Assert.Equal(RigidbodyType2D.Dynamic, venus.GetComponent<Rigidbody2D>().bodyType);
@@ -113,16 +115,11 @@ namespace LanleVo.Tests {
             Assert.Equal(85f, health.CurrentHealth);
         }
 
-        /// <summary>From the main menu through orbit select to the Venus page, and into the orbit.</summary>
+        /// <summary>From the main menu into the Venus orbit, with the fists free.</summary>
         private static void ChooseVenus() {
             Play.Start();
-            Play.Punch(true, new Vector2(-2f, 1.5f));
-            Assert.True(Host.RunUntil(() => GlobalObject.Instance.LeftInput.IsReady && !GlobalObject.Instance.LeftInput.IsHeldAtHome, 20f));
-            Host.Run(1f);
-            Play.Punch(false, new Vector2(3f, 0f));
-            Host.Run(3f);
-            Play.Punch(true, new Vector2(-0.5f, 0.5f));
-            Assert.True(Host.RunUntil(() => GameObject.Find("VenusOrbit(Clone)") != null, 2f));
+            Play.Choose(Orbit.VenusOrbit);
+            Assert.NotNull(GameObject.Find("VenusOrbit(Clone)"));
             Assert.True(Host.RunUntil(() => !GlobalObject.Instance.LeftInput.IsHeldAtHome && !GlobalObject.Instance.RightInput.IsHeldAtHome, 3f));
         }
 

@@ -21,9 +21,9 @@ namespace LanleVo.Start {
         private static readonly EffectType IMPACT = EffectType.PLAYERFIST_IMPACT;
 
         /// <summary>The ring turns about a centre below the Earth; its arc crosses the top of the view.</summary>
-        public static readonly Vector2 RING_CENTER = new Vector2(0f, -6f);
-        public const float RING_RADIUS = 11f;
-        public const int SEGMENTS = 24;
+        private static readonly Vector2 RING_CENTER = new Vector2(0f, -6f);
+        private const float RING_RADIUS = 11f;
+        private const int SEGMENTS = 24;
 
         public static GameObject Build(bool hard) {
             GameObject orbit = Scene.Prefab(hard ? "AsteroidBeltOrbitHard" : "AsteroidBeltOrbit");
@@ -65,7 +65,7 @@ namespace LanleVo.Start {
                     Formation(FormationType.NONE, 20f, -0.5f, -6.5f, -72f, 5f),
                     Formation(FormationType.LAST, 26f, 0f, -6f, -92f, 6f) },
                 "meteorSessionConfig", Scene.Value<EnemyTemplate>("enemyType", EnemyType.METEOR_SESSION, "enemyClass", EnemyClass.SESSION,
-                    "duration", 6f, "damage", hard ? 10f : 5f, "emitRate1", new WaitTime[0], "emitRate2", new WaitTime[0]),
+                    "duration", 6f, "damage", hard ? 8f : 5f, "emitRate1", new WaitTime[0], "emitRate2", new WaitTime[0]),
                 "htfObject", htf, "htfTheme", htfTheme, "htfEntryTime", 2f,
                 "wyrmObject", wyrm, "wyrmTheme", wyrmTheme, "wyrmEntryTime", 14f,
                 "earthCheckTime", WaitTime.ONE);
@@ -91,13 +91,13 @@ namespace LanleVo.Start {
 
             GameObject tailObject = SegmentObject("AsteroidBeltTail", ring, ringBody, TagsAndStrings.ELECTRIC_FIST);
             tailObject.GetComponent<Collider2D>().isTrigger = true;
-            tailObject.Add<Damage>("damageAmount", 5f);
+            tailObject.Add<Damage>("damageAmount", 1f);
             GameObject sparks = Scene.Make("TailElectricity", tailObject);
             AsteroidBeltTailElectricity electricity = sparks.Add<AsteroidBeltTailElectricity>("randomWaitTimes", new WaitTime[] { WaitTime.ZERO_250, WaitTime.ZERO_500 },
                 "pSystems", new ParticleSystem[] { Scene.Make("Spark", sparks).Add<ParticleSystem>("m_PlayOnAwake", false) },
                 "tailBody", tailObject.GetComponent<Rigidbody2D>(), "electricTransform", sparks.transform);
             AsteroidBeltTail tail = Segment<AsteroidBeltTail>(tailObject, ring, "shotSpawn", Scene.Make("ShotSpawn", tailObject, 0.5f, 0f),
-                "numOfShotsRange", new IntValueRange(2, hard ? 4 : 3), "shotSpeed", hard ? 5f : 4f, "shotDamage", hard ? 5f : 2f, "electricity", electricity);
+                "numOfShotsRange", new IntValueRange(2, hard ? 4 : 3), "shotSpeed", hard ? 5f : 4f, "shotDamage", hard ? 4f : 2f, "electricity", electricity);
             tail.Set("segmentHealth", tailObject.Add<AsteroidBeltTailHealth>());
             segments[0] = tail;
 
@@ -107,12 +107,12 @@ namespace LanleVo.Start {
                 if (i % 4 == 1) {
                     AsteroidBeltShooterSegment shooter = Segment<AsteroidBeltShooterSegment>(go, ring, "shotSpawn", Scene.Make("ShotSpawn", go, 0f, -0.5f),
                         "shotType", ShotType.ASTEROID_BELT_SHOT, "shotSpawnType", ShotSpawnType.VENUS_ELECTRIC_SHOT_SPAWN,
-                        "shotSpeed", hard ? 5f : 4f, "shotDamage", hard ? 5f : 2f);
+                        "shotSpeed", hard ? 5f : 4f, "shotDamage", hard ? 4f : 2f);
                     shooter.Set("health", SegmentHealth<AsteroidBeltSegmentHealth>(shooter, hard));
                     shooters.Add(shooter);
                     segments[i] = shooter;
                 } else if (i % 4 == 3) {
-                    go.Add<Damage>("damageAmount", 5f);
+                    go.Add<Damage>("damageAmount", 1f);
                     GameObject shock = Scene.Make("Electricity", go);
                     Electricity shockElectricity = shock.Add<Electricity>("randomWaitTimes", new WaitTime[] { WaitTime.ZERO_125, WaitTime.ZERO_250 },
                         "pSystems", new ParticleSystem[] { Scene.Make("Spark", shock).Add<ParticleSystem>("m_PlayOnAwake", false) });
@@ -201,7 +201,7 @@ namespace LanleVo.Start {
             CircleCollider2D headCollider = head.Add<CircleCollider2D>("m_Radius", 0.7f);
             GameObject shield = Scene.Make("ElectricShield", headNode);
             shield.tag = TagsAndStrings.ELECTRIC_FIST;
-            shield.Add<Damage>("damageAmount", 5f);
+            shield.Add<Damage>("damageAmount", 1f);
             CircleCollider2D shieldCollider = shield.Add<CircleCollider2D>("m_Radius", 0.9f);
             Animator shieldAnimator = shield.Add<Animator>();
             shieldAnimator.AddEvent("generateShield", 0.25f, "InitiateEyeWarning");
@@ -267,9 +267,8 @@ namespace LanleVo.Start {
             GameObject bursts = Scene.Make("Bursts", explosion);
             bursts.Add<ParticleSystem>("m_Loop", false);
             bursts.SetActive(false);
-            GameObject rings = Shown("Rings", explosion, 0f, 0f);
             explosion.Add<AsteroidBeltWyrmExplosion>("duration", WaitTime.FIFTEEN, "bossTransform", head.transform,
-                "burstParent", bursts, "ringAnimator", rings.Add<Animator>(),
+                "burstParent", bursts, "ringAnimator", Scene.Make("Rings", explosion).Add<Animator>(),
                 "thinRadials", Particles("ThinRadials", explosion), "mediumRadials", Particles("MediumRadials", explosion),
                 "thickRadials", Particles("ThickRadials", explosion), "cover", Particles("Cover", explosion));
             explosion.SetActive(false);

@@ -22,7 +22,10 @@ namespace LanleVo.Start {
     /// </summary>
     public static class MainOrbit {
 
-        /// <summary>The layer of the fists' touch areas, which touches hit and physics ignores.</summary>
+        /// <summary>
+        /// The layer of the fists' touch areas, which touches hit and physics ignores. Of the game's
+        /// layers, enemies and bosses meet neither each other nor themselves; deflected ones meet both.
+        /// </summary>
         public const int TOUCH_LAYER = 8;
 
         public static readonly Vector2 EARTH_HOME = new Vector2(0f, EarthTarget.earthY);
@@ -41,6 +44,9 @@ namespace LanleVo.Start {
             for (int layer = 0; layer < 32; layer++) {
                 Physics2D.IgnoreLayerCollision(TOUCH_LAYER, layer);
             }
+            Physics2D.IgnoreLayerCollision(Layer.ENEMIES, Layer.ENEMIES);
+            Physics2D.IgnoreLayerCollision(Layer.ENEMIES, Layer.BOSS);
+            Physics2D.IgnoreLayerCollision(Layer.BOSS, Layer.BOSS);
             Scene.Make("GlobalObject", scene).Add<GlobalObject>();
             GameObject cameraObject = Scene.Make("MainCamera", scene, 0f, 0f, "MainCamera");
             cameraObject.transform.localPosition = new Vector3(0f, 0f, -10f);
@@ -175,7 +181,7 @@ namespace LanleVo.Start {
                 animators[i] = segment.Add<Animator>();
             }
 
-            GameObject fistObject = Scene.Make(side + "Fist", earth, home.x - EARTH_HOME.x, home.y - EARTH_HOME.y, TagsAndStrings.PLAYER_FIST);
+            GameObject fistObject = Scene.Make(side + "EarthFist", earth, home.x - EARTH_HOME.x, home.y - EARTH_HOME.y, TagsAndStrings.PLAYER_FIST);
             fistObject.Add<SpriteRenderer>();
             Rigidbody2D fistBody = fistObject.Body(RigidbodyType2D.Dynamic);
             CircleCollider2D fistCollider = fistObject.Add<CircleCollider2D>("m_Radius", 0.5f);
@@ -261,7 +267,7 @@ namespace LanleVo.Start {
                 "sparkleParticles", sparkles, "myCollider", collider, "shardAnimator", shard.Add<Animator>(),
                 "audioFader", shard.Add<AudioFader>("track", fadeTrack), "collapseRadialAnimator", radial.Add<Animator>(),
                 "appearance", shard.Sound("ShardAppearance", 2f), "collapse", shard.Sound("ShardCollapse", 2f));
-            shard.Add<VictoryShardButton>("hitsToRelease", 3, "galacticRelease", release.Add<ParticleSystem>(),
+            shard.Add<VictoryShardButton>("hitsToRelease", 3, "galacticRelease", release.Add<ParticleSystem>("m_PlayOnAwake", false),
                 "victoryShard", victoryShard, "buttonSound", shard.Sound("ShardHit", 0.5f));
             shard.SetActive(false);
             return shard;
@@ -315,7 +321,7 @@ namespace LanleVo.Start {
             retry.Add<GameOverRetryButton>("effect", Effect("RetryEffect", canvas), "buttonSound", retry.Sound("Retry", 0.5f));
             mainMenu.Add<GameOverMainMenuButton>("effect", Effect("MainMenuEffect", canvas), "buttonSound", mainMenu.Sound("MainMenu", 0.5f));
             canvas.Add<GameOverCanvas>("gameOverText", text, "buttonRenderers", renderers.ToArray(),
-                "mainMenuPS", mainMenuParticles, "retryPS", retryParticles);
+                "mainMenuPS", mainMenuParticles, "retryPS", retryParticles, "smoothTime", 0.05f);
             canvas.SetActive(false);
             return canvas;
         }

@@ -3,7 +3,6 @@ namespace LanleVo.Start {
     using SVGImporter;
     using UnityEngine;
 
-    using LanleVo.Destroy;
     using LanleVo.Effect;
     using LanleVo.Enemy;
     using LanleVo.Enemy.Mars;
@@ -23,8 +22,6 @@ namespace LanleVo.Start {
         public static readonly Vector2 Entry = new Vector2(0f, 12f);
         public static readonly Vector2 BattlePosition = new Vector2(0f, 2.5f);
         public const float PlanetRadius = 1.25f;
-
-        private static GameObject arcStar, crystal, wingShooter, electricMine, marsShot;
 
         public static GameObject Build(bool hard) {
             Physics2D.IgnoreLayerCollision(Layer.BOSS, Layer.BOSS);
@@ -60,23 +57,24 @@ namespace LanleVo.Start {
         }
 
         private static TempoTime[] Schedule(bool hard) {
-            WaitTime fireRate = hard ? WaitTime.ONE : WaitTime.ONE_500;
+            WaitTime fireRate = hard ? WaitTime.ONE : WaitTime.TWO;
+            float shotDamage = hard ? 4f : 2f;
             TempoTime[] easy = {
-                At(2f, Falling(EnemyType.CRYSTAL, -1.5f, 2f), Falling(EnemyType.CRYSTAL, 1.5f, 2f)),
-                At(4f, Shooter(0f, fireRate)),
+                At(2f, Falling(EnemyType.CRYSTAL, -3f, 2f), Falling(EnemyType.CRYSTAL, 3f, 2f)),
+                At(4f, Shooter(0f, fireRate, shotDamage)),
                 At(7f, Arc()),
-                At(9f, Mine(-2f), Mine(2f)),
-                At(12f, Shooter(-2f, fireRate), Shooter(2f, fireRate)),
+                At(9f, Mine(-2f, 3f), Mine(2f, 3f)),
+                At(12f, Shooter(-0.6f, fireRate, shotDamage), Shooter(0.6f, fireRate, shotDamage)),
                 At(14f, Arc()),
-                At(16f, Falling(EnemyType.CRYSTAL, -2.5f, 2f), Falling(EnemyType.CRYSTAL, 0f, 2f), Falling(EnemyType.CRYSTAL, 2.5f, 2f), Mine(0f))
+                At(16f, Falling(EnemyType.CRYSTAL, -3f, 2f), Falling(EnemyType.CRYSTAL, 3f, 2f), Mine(-1.5f, 1f))
             };
             if (!hard) {
                 return easy;
             }
             TempoTime[] more = new TempoTime[easy.Length + 2];
             easy.CopyTo(more, 0);
-            more[easy.Length] = At(18f, Shooter(-1.5f, fireRate), Shooter(1.5f, fireRate), Arc());
-            more[easy.Length + 1] = At(20f, Mine(-1f), Mine(1f), Falling(EnemyType.CRYSTAL, 0f, 3f));
+            more[easy.Length] = At(18f, Shooter(-0.6f, fireRate, shotDamage), Shooter(0.6f, fireRate, shotDamage), Arc());
+            more[easy.Length + 1] = At(20f, Mine(-1f, 2f), Mine(1f, 2f), Falling(EnemyType.CRYSTAL, 3f, 3f));
             return more;
         }
 
@@ -89,18 +87,18 @@ namespace LanleVo.Start {
                 "speed", speed, "delayTime", WaitTime.ZERO);
         }
 
-        private static EnemyTemplate Shooter(float x, WaitTime fireRate) {
+        private static EnemyTemplate Shooter(float x, WaitTime fireRate, float shotDamage) {
             EnemyTemplate template = Falling(EnemyType.WING_SHOOTER, x, 1.5f);
             template.FireRate = fireRate;
             template.ShotSpeed = 4f;
-            template.ShotDamage = 5f;
+            template.ShotDamage = shotDamage;
             return template;
         }
 
-        private static EnemyTemplate Mine(float x) {
-            EnemyTemplate template = Falling(EnemyType.ELECTRIC_MINE, x, 1.5f);
-            template.LifeTime = WaitTime.SIX;
-            return template;
+        /// <summary>A mine laid in the field, where it spins until it explodes.</summary>
+        private static EnemyTemplate Mine(float x, float y) {
+            return Scene.Value<EnemyTemplate>("enemyType", EnemyType.ELECTRIC_MINE, "enemyClass", EnemyClass.OTHER,
+                "position", new Vector2(x, y), "lifeTime", WaitTime.FOUR);
         }
 
         /// <summary>A star on a hinge above the screen, swinging in from the left, low over the Earth, and out to the right.</summary>
@@ -145,7 +143,7 @@ namespace LanleVo.Start {
 
             MarsController mars = boss.Add<MarsController>();
             sore.Add<MarsSore>("maxHealth", hard ? 150f : 100f, "rootObject", boss, "myCollider", soreCollider,
-                "postFistCollision", EffectType.PLAYERFIST_IMPACT, "body", sore.GetComponent<Rigidbody2D>(),
+                "postFistCollision", EffectType.PLAYERFIST_IMPACT,
                 "marsController", mars, "faceAnimator", face, "punchedDizzyAudio", sore.Sound("MarsDizzy", 1f), "bodyCollider", planetCollider);
 
             float damage = hard ? 10f : 5f;
@@ -189,7 +187,7 @@ namespace LanleVo.Start {
 
         /// <summary>
         /// One arm, a chain of hinged bodies from the shoulder on the planet's side to the fist, folded at the
-        /// elbow; each link is long enough for a straight's full reach. side is -1 for the left, 1 for the right.
+        /// elbow; stretched, it reaches farther than a straight. side is -1 for the left, 1 for the right.
         /// </summary>
         private sealed class Arm {
             private readonly Rigidbody2D shoulder, upperArm, elbow, lowerArm, fist;
@@ -212,7 +210,7 @@ namespace LanleVo.Start {
                 GameObject fistObject = fist.gameObject;
                 fistObject.tag = "EnemyFist";
                 FistCollider = fistObject.Add<CircleCollider2D>("m_Radius", 0.5f);
-                Damage punchDamage = fistObject.Add<Damage>("damageAmount", damage);
+                Damage punchDamage = fistObject.Add<Damage>();
                 Straight = fistObject.Add<EnemyStraight>("fistAnchor", home, "fist", fist, "punchDamage", punchDamage,
                     "punchSmoothValue", 0.1f, "punchDamageAmount", damage, "punchTimeLimit", 1.5f,
                     "punchTargetXRange", new FloatValueRange(-0.75f, 0.75f), "shoulder", shoulder.transform);
@@ -244,72 +242,71 @@ namespace LanleVo.Start {
         // ---- the pooled kinds -------------------------------------------------------------------
 
         public static EnemyPool[] EnemyPools() {
-            arcStar = ArcStar();
-            crystal = Crystal();
-            wingShooter = WingShooter();
-            electricMine = ElectricMine();
             return new EnemyPool[] {
-                Scene.Value<EnemyPool>("enemy", EnemyType.ARC_STAR, "pool", Scene.Pool(arcStar, 3)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.CRYSTAL, "pool", Scene.Pool(crystal, 6)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.WING_SHOOTER, "pool", Scene.Pool(wingShooter, 4)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.ELECTRIC_MINE, "pool", Scene.Pool(electricMine, 6))
+                Scene.Value<EnemyPool>("enemy", EnemyType.ARC_STAR, "pool", Scene.Pool(ArcStar(), 3)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.CRYSTAL, "pool", Scene.Pool(Crystal(), 6)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.WING_SHOOTER, "pool", Scene.Pool(WingShooter(), 4)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.ELECTRIC_MINE, "pool", Scene.Pool(ElectricMine(), 6))
             };
         }
 
         public static ShotPool[] ShotPools() {
-            marsShot = MarsShot();
-            return new ShotPool[] { Scene.Value<ShotPool>("shotType", ShotType.MARS_SHOT, "pool", Scene.Pool(marsShot, 8)) };
+            return new ShotPool[] { Scene.Value<ShotPool>("shotType", ShotType.MARS_SHOT, "pool", Scene.Pool(MarsShot(), 8)) };
         }
 
         public static ShotSpawnPool[] ShotSpawnPools() {
             return new ShotSpawnPool[0];
         }
 
-        /// <summary>A pooled enemy: a dynamic body without gravity, a circle collider, art, its template and a linear mover left off.</summary>
-        private static GameObject Pooled(string name, string tag, float radius, EnemyType type, EnemyClass enemyClass, out Rigidbody2D body) {
+        /// <summary>
+        /// A pooled enemy, left inactive: a dynamic body without gravity, a circle collider, its template
+        /// (what the orbit's schedule does not set) and, for a falling one, a linear mover left off.
+        /// </summary>
+        private static GameObject Pooled(string name, string tag, float radius, EnemyTemplate config, out Rigidbody2D body) {
             GameObject go = Scene.Prefab(name, tag);
             body = go.Body(RigidbodyType2D.Dynamic);
             go.Add<CircleCollider2D>("m_Radius", radius);
-            go.Add<EnemyTemplateConfig>("config", Scene.Value<EnemyTemplate>("enemyType", type, "enemyClass", enemyClass,
-                "delayTime", WaitTime.ZERO, "lifeTime", WaitTime.THREE));
-            go.Add<LinearController>("body", body, "delayTime", WaitTime.ZERO).enabled = false;
+            go.Add<EnemyTemplateConfig>("config", config);
+            if (config.EnemyClass == EnemyClass.LINEAR) {
+                go.Add<LinearController>("body", body, "delayTime", WaitTime.ZERO).enabled = false;
+            }
             go.SetActive(false);
             return go;
         }
 
         private static GameObject Crystal() {
-            GameObject go = Pooled("Crystal", "Enemy", 0.4f, EnemyType.CRYSTAL, EnemyClass.LINEAR, out Rigidbody2D body);
+            GameObject go = Pooled("Crystal", "Enemy", 0.4f, Falling(EnemyType.CRYSTAL, 0f, 2f), out _);
             go.Add<SpriteRenderer>().size = Vector2.one * 0.8f;
-            go.Add<CrystalHealth>("myCollider", go.GetComponent<Collider2D>(), "body", body, "postFistCollision", EffectType.PLAYERFIST_IMPACT);
+            go.Add<CrystalHealth>("myCollider", go.GetComponent<Collider2D>(), "postFistCollision", EffectType.PLAYERFIST_IMPACT);
             return go;
         }
 
         private static GameObject WingShooter() {
-            GameObject go = Pooled("WingShooter", "Enemy", 0.5f, EnemyType.WING_SHOOTER, EnemyClass.LINEAR, out Rigidbody2D body);
+            GameObject go = Pooled("WingShooter", "Enemy", 0.5f, Falling(EnemyType.WING_SHOOTER, 0f, 1.5f), out _);
             go.layer = Layer.ENEMIES;
             SVGRenderer art = go.Add<SVGRenderer>();
             GameObject shotSpawn = Scene.Make("ShotSpawn", go, 0f, -0.75f);
-            go.Add<MeteorHealth>("myCollider", go.GetComponent<Collider2D>(), "body", body,
+            go.Add<MeteorHealth>("myCollider", go.GetComponent<Collider2D>(),
                 "postFistCollision", EffectType.PLAYERFIST_IMPACT, "postEarthExplosion", EffectType.PLAYERFIST_IMPACT);
             AutomaticShooter shooter = go.Add<AutomaticShooter>("shotType", ShotType.MARS_SHOT, "shotSpawn", shotSpawn,
-                "startDelay", WaitTime.ZERO_250, "timeBetweenShots", WaitTime.ONE_500, "shotSpeed", 4f, "shotDamage", 5f,
+                "startDelay", WaitTime.ZERO_250, "timeBetweenShots", WaitTime.TWO, "shotSpeed", 4f, "shotDamage", 2f,
                 "enemyTemplate", go.GetComponent<EnemyTemplateConfig>());
             go.Add<WingShooter>("svgRenderer", art, "shooter", shooter);
             return go;
         }
 
         /// <summary>
-        /// An electric mine, general for every orbit that pools it: it spins, drifts when its linear mover is
-        /// switched on, explodes after its template's lifetime and electrocutes what touches it.
+        /// An electric mine, general for every orbit that pools it: laid where its template or dropper puts it, it
+        /// spins, explodes after its template's lifetime and electrocutes what touches it.
         /// </summary>
         private static GameObject ElectricMine() {
-            GameObject go = Pooled("ElectricMine", "ElectricShot", 0.4f, EnemyType.ELECTRIC_MINE, EnemyClass.OTHER, out Rigidbody2D body);
+            GameObject go = Pooled("ElectricMine", "ElectricShot", 0.4f, Mine(0f, 0f), out Rigidbody2D body);
             go.Add<SpriteRenderer>().size = Vector2.one * 0.8f;
             go.Add<Damage>("damageAmount", 5f);
-            ElectricMeteorHealth health = go.Add<ElectricMeteorHealth>("myCollider", go.GetComponent<Collider2D>(), "body", body,
+            ElectricMeteorHealth health = go.Add<ElectricMeteorHealth>("myCollider", go.GetComponent<Collider2D>(),
                 "postFistExplosion", EffectType.ELECTRIC_EXPLOSION, "postEarthExplosion", EffectType.ELECTRIC_EXPLOSION,
                 "postDeflectExplosion", EffectType.ELECTRIC_EXPLOSION);
-            go.Add<ElectricMine>("body", body, "health", health, "rotationSpeedRange", new FloatValueRange(90f, 180f), "lifeTime", WaitTime.THREE);
+            go.Add<ElectricMine>("body", body, "health", health, "rotationSpeedRange", new FloatValueRange(90f, 180f));
             return go;
         }
 
@@ -336,7 +333,7 @@ namespace LanleVo.Start {
             go.Add<CircleCollider2D>("m_Radius", 0.2f);
             go.Add<SpriteRenderer>().size = Vector2.one * 0.4f;
             go.Add<Shot>("postFistCollide", EffectType.PLAYERFIST_IMPACT, "postEarthCollide", EffectType.PLAYERFIST_IMPACT);
-            go.Add<Damage>("damageAmount", 5f);
+            go.Add<Damage>("damageAmount", 2f);
             go.Add<LinearController>("body", body, "delayTime", WaitTime.ZERO).enabled = false;
             go.SetActive(false);
             return go;

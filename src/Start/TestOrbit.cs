@@ -34,10 +34,10 @@ namespace LanleVo.Start {
                     harness.Add<EffectPoolTest>("effectType", EffectType.PLAYERFIST_IMPACT, "instantiatePositions", EFFECT_POSITIONS, "frequency", WaitTime.ONE);
                     break;
                 case "LinearEnemyPoolTest":
-                    harness.Add<LinearEnemyPoolTest>("enemy", EnemyType.METEOR, "instantiatePositions", ENEMY_POSITIONS, "frequency", WaitTime.ONE);
+                    harness.Add<LinearEnemyPoolTest>("enemy", EnemyType.METEOR, "instantiatePositions", ENEMY_POSITIONS, "frequency", WaitTime.ONE_500);
                     break;
                 case "TargetedEnemyPoolTest":
-                    harness.Add<TargetedEnemyPoolTest>("enemy", EnemyType.METEOR, "instantiatePositions", ENEMY_POSITIONS, "frequency", WaitTime.ONE);
+                    harness.Add<TargetedEnemyPoolTest>("enemy", EnemyType.METEOR, "instantiatePositions", ENEMY_POSITIONS, "frequency", WaitTime.ONE_500);
                     break;
                 case "ShotPoolTest":
                     harness.transform.localPosition = SHOT_SPAWN;

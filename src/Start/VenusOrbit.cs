@@ -1,5 +1,7 @@
 namespace LanleVo.Start {
 
+    using System.Linq;
+
     using UnityEngine;
 
     using LanleVo.Effect;
@@ -21,9 +23,6 @@ namespace LanleVo.Start {
         private static readonly EffectType ELECTRIC = EffectType.ELECTRIC_EXPLOSION;
 
         public static GameObject Build(bool hard) {
-            // Venus's own meteors leave from its conductors, across its body and stingers.
-            Physics2D.IgnoreLayerCollision(Layer.ENEMIES, Layer.BOSS);
-
             GameObject orbit = Scene.Prefab(hard ? "VenusOrbitHard" : "VenusOrbit");
             AudioSource orbitTheme = orbit.Sound("VenusTheme", 30f);
             AudioSource bossTheme = orbit.Sound("VenusBossTheme", 60f, 1f, true);
@@ -90,12 +89,8 @@ namespace LanleVo.Start {
         }
 
         private static EnemyTemplate Session(EnemyType type, float duration, params object[] fields) {
-            EnemyTemplate template = Scene.Value<EnemyTemplate>("enemyType", type, "enemyClass", EnemyClass.SESSION, "duration", duration);
-            object boxed = template;
-            for (int i = 0; i < fields.Length; i += 2) {
-                Scene.Set(boxed, (string)fields[i], fields[i + 1]);
-            }
-            return (EnemyTemplate)boxed;
+            return Scene.Value<EnemyTemplate>(new object[] { "enemyType", type, "enemyClass", EnemyClass.SESSION, "duration", duration }
+                .Concat(fields).ToArray());
         }
 
         private static GameObject Boss(GameObject orbit, bool hard) {

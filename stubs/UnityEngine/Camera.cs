@@ -10,10 +10,15 @@ namespace UnityEngine {
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
 
+        private static readonly System.Collections.Generic.List<Camera> cameras = new System.Collections.Generic.List<Camera>();
+
+        public Camera() { cameras.Add(this); }
+
         public static Camera main {
             get {
-                foreach (Camera c in Object.FindObjectsOfType<Camera>()) {
-                    if (c.enabled && c.CompareTag("MainCamera")) return c;
+                cameras.RemoveAll(c => c.destroyed);
+                foreach (Camera c in cameras) {
+                    if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")) return c;
                 }
                 return null;
             }
