@@ -1,6 +1,3 @@
-using System.IO;
-using System.Linq;
-
 using UnityEngine;
 using Xunit;
 
@@ -27,10 +24,6 @@ namespace LanleVo.Tests {
             }
             Play.Choose(Orbit.AsteroidBeltOrbit);
             return GameObject.Find("AsteroidBeltOrbit(Clone)");
-        }
-
-        private static bool Shown(string name) {
-            return Host.Screen().Contains("\n" + name) || Host.Screen().Contains(" " + name + " (");
         }
 
         /// <summary>Punches the target with the fist on its side until the condition holds.</summary>

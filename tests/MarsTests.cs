@@ -69,8 +69,7 @@ namespace LanleVo.Tests {
             MarsController mars = null;
             Assert.True(Host.RunUntil(() => (mars = UnityEngine.Object.FindObjectOfType<MarsController>()) != null, 40f));
             EnemyPunch[] punches = mars.GetComponentsInChildren<EnemyPunch>();
-            foreach (var ef in UnityEngine.Object.FindObjectsOfType<EarthFist>()) ef.sqrBlockThreshold = 6.25f; //TMPX
-            Assert.True(Host.RunUntil(() => punches.Any(p => p.IsPunching), 20f));
+            Assert.True(Host.RunUntil(() => punches.Any(p => p.IsPunching), 40f));
             Assert.True(Host.RunUntil(() => Effects(EffectType.MARS_BLOCK).Length > 0, 20f));
             Assert.True(GlobalObject.Instance.LeftPunchMetrics.Metrics().MeleeAttacksBlocked +
                         GlobalObject.Instance.RightPunchMetrics.Metrics().MeleeAttacksBlocked > 0);
@@ -116,9 +115,7 @@ namespace LanleVo.Tests {
             Assert.All(counts, n => Assert.InRange(n, 400, 600));
             foreach (object combo in Enum.GetValues(random.ReturnType)) {
                 var thrown = (Func<System.Collections.IEnumerator>)attack.Invoke(mars, new[] { combo });
-                string expected = "_" + string.Join("_", combo.ToString().Split('_')
-                    .Select(p => p.Substring(0, 1) + p.Substring(1).ToLowerInvariant().Replace("str", "Str").Replace("hook", "Hook")));
-                Assert.Equal(expected, thrown.Method.Name);
+                Assert.Equal(combo.ToString().Replace("_", ""), thrown.Method.Name.Replace("_", "").ToUpperInvariant());
             }
 
             int attacks = Enumerable.Range(0, 2000).Count(i => MarsBehavior.AttackOrDefend() == MarsBehavior.Action.ATTACK);

@@ -193,7 +193,7 @@ namespace LanleVo.Start {
                 "earthBody", earthBody,
                 "shoulderAnimator", animators[0], "upperArmAnimator", animators[1],
                 "elbowAnimator", animators[2], "lowerArmAnimator", animators[3],
-                "fist", fistBody, "punchMetrics", metrics, "fistCollider", fistCollider);
+                "fist", fistBody, "punchMetrics", metrics, "fistCollider", fistCollider, "sqrBlockThreshold", 6.25f);
 
             GameObject area = Scene.Make(side + "TouchArea", scene, areaLeft * 4.5f + 2.25f, 0f);
             area.layer = TOUCH_LAYER;

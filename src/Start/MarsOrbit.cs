@@ -24,7 +24,6 @@ namespace LanleVo.Start {
         public const float PlanetRadius = 1.25f;
 
         public static GameObject Build(bool hard) {
-            Physics2D.IgnoreLayerCollision(Layer.BOSS, Layer.BOSS);
             GameObject orbit = Scene.Prefab(hard ? "MarsOrbitHard" : "MarsOrbit");
             AudioSource theme = orbit.Sound("MarsTheme", 24f);
             AudioSource bossTheme = orbit.Sound("MarsBossTheme", 40f, 1f, true);
@@ -64,7 +63,7 @@ namespace LanleVo.Start {
                 At(4f, Shooter(0f, fireRate, shotDamage)),
                 At(7f, Arc()),
                 At(9f, Mine(-2f, 3f), Mine(2f, 3f)),
-                At(12f, Shooter(-0.6f, fireRate, shotDamage), Shooter(0.6f, fireRate, shotDamage)),
+                At(12f, Shooter(-1.1f, fireRate, shotDamage), Shooter(1.1f, fireRate, shotDamage)),
                 At(14f, Arc()),
                 At(16f, Falling(EnemyType.CRYSTAL, -3f, 2f), Falling(EnemyType.CRYSTAL, 3f, 2f), Mine(-1.5f, 1f))
             };
@@ -74,7 +73,7 @@ namespace LanleVo.Start {
             TempoTime[] more = new TempoTime[easy.Length + 2];
             easy.CopyTo(more, 0);
             more[easy.Length] = At(18f, Shooter(-0.6f, fireRate, shotDamage), Shooter(0.6f, fireRate, shotDamage), Arc());
-            more[easy.Length + 1] = At(20f, Mine(-1f, 2f), Mine(1f, 2f), Falling(EnemyType.CRYSTAL, 3f, 3f));
+            more[easy.Length + 1] = At(20f, Mine(-2f, 1f), Mine(2f, 1f), Falling(EnemyType.CRYSTAL, -3f, 3f));
             return more;
         }
 
@@ -286,6 +285,7 @@ namespace LanleVo.Start {
             go.layer = Layer.ENEMIES;
             SVGRenderer art = go.Add<SVGRenderer>();
             GameObject shotSpawn = Scene.Make("ShotSpawn", go, 0f, -0.75f);
+            go.Add<Damage>("damageAmount", 5f);
             go.Add<MeteorHealth>("myCollider", go.GetComponent<Collider2D>(),
                 "postFistCollision", EffectType.PLAYERFIST_IMPACT, "postEarthExplosion", EffectType.PLAYERFIST_IMPACT);
             AutomaticShooter shooter = go.Add<AutomaticShooter>("shotType", ShotType.MARS_SHOT, "shotSpawn", shotSpawn,
@@ -320,6 +320,7 @@ namespace LanleVo.Start {
             GameObject star = Shown("Star", go, 0f, -1f, Vector2.one * 1.2f, "Enemy");
             Collider2D starCollider = star.Add<CircleCollider2D>("m_Radius", 0.6f);
             star.Add<EnemyHealth>("rootObject", go, "myCollider", starCollider);
+            star.Add<Damage>("damageAmount", 5f);
             go.Add<EnemyHealth>();
             go.Add<ArcStar>("delayTime", WaitTime.ZERO, "rotationDirection", RotationDirection.COUNTER_CLOCKWISE, "arcStarBody", star,
                 "enemyTemplateConfig", config, "arcHingeJoint", hinge);

@@ -12,7 +12,10 @@ namespace UnityEngine {
         private const int IgnoreRaycastLayer = 2;
         private static readonly Dictionary<int, TouchPoint> touches = new Dictionary<int, TouchPoint>();
 
-        internal static void Reset() { touches.Clear(); }
+        internal static void Reset() {
+            touches.Clear();
+            Input.acceleration = Vector3.zero;
+        }
 
         internal static void TouchDown(int id, Vector2 screen) {
             if (touches.ContainsKey(id)) TouchUp(id);
