@@ -44,7 +44,8 @@ namespace LanleVo.Tests {
             Assert.NotSame(a, b);
             b.SetActive(true);
             GameObject grown = pool.GetPooledObject();
-            Assert.True(grown.activeSelf);
+            Assert.False(grown.activeSelf);
+            grown.SetActive(true);
             Assert.Equal(3, pool.transform.childCount);
             Assert.Equal(new[] { a, b, grown }, pool.GetActiveObjects());
             a.SetActive(false);

@@ -31,21 +31,15 @@ namespace LanleVo.Start {
             AudioSource htfTheme = orbit.Sound("HeadAndTailTheme", 60f, 1f, true);
             AudioSource wyrmTheme = orbit.Sound("WyrmTheme", 60f, 1f, true);
 
-            GameObject background = Shown("AsteroidBeltBackground", orbit, 0f, 8f);
-            background.GetComponent<SpriteRenderer>().size = new Vector2(9f, 32f);
-            background.Add<VerticalBackgroundScroller>("tileSizeY", 16f, "rateOfChange", 0.1f, "backgroundTempo", new BackgroundTempo[] {
-                Scene.Value<BackgroundTempo>("time", 0f, "speed", 1f), Scene.Value<BackgroundTempo>("time", 20f, "speed", 2f) });
-
-            GameObject intro = Shown("AsteroidBeltIntroduction", orbit, 0f, 0f);
-            intro.Add<OrbitIntroduction>("myAnimator", intro.Add<Animator>());
-            intro.SetActive(false);
+            VerticalBackgroundScroller background = Scene.Background("AsteroidBeltBackground", orbit, 0f, 1f, 20f, 2f);
+            GameObject intro = Scene.Introduction("AsteroidBeltIntroduction", orbit, 0f);
 
             GameObject path = Scene.Make("AsteroidBeltIntroPath", orbit);
             Vector2[] points = { new Vector2(-6f, 2f), new Vector2(-2f, 6f), new Vector2(2f, 3f), new Vector2(6f, 7f) };
             for (int i = 0; i < points.Length; i++) {
                 Scene.Make("Point" + i, path, points[i].x, points[i].y);
             }
-            GameObject introAnimation = Shown("AsteroidBeltIntroAnimation", orbit, points[0].x, points[0].y);
+            GameObject introAnimation = Scene.Shown("AsteroidBeltIntroAnimation", orbit, points[0].x, points[0].y);
             SplineController spline = introAnimation.Add<SplineController>("SplineRoot", path, "Duration", 3f, "OrientationMode", (int)eOrientationMode.TANGENT);
             introAnimation.SetActive(false);
 
@@ -55,7 +49,7 @@ namespace LanleVo.Start {
             GameObject wyrm = Wyrm(orbit, hard, out wyrmHealth);
 
             AsteroidBeltOrbitController controller = orbit.Add<AsteroidBeltOrbitController>(
-                "backgroundScroller", background.GetComponent<VerticalBackgroundScroller>(),
+                "backgroundScroller", background,
                 "orbitTheme", orbitTheme, "orbitIntro", intro,
                 "introAnimation", introAnimation, "introDuration", 3f, "splineController", spline,
                 "asteroidBeltRing", Ring(orbit, hard),
@@ -182,20 +176,20 @@ namespace LanleVo.Start {
             headAnimator.AddEvent("isRoar", 0.25f, "PlayRoarAudio");
             headAnimator.AddEvent("shoot", 0.25f, "EmitElectricMeteor");
 
-            GameObject baseObject = Shown("HeadBase", htf, 0f, 16f);
+            GameObject baseObject = Scene.Shown("HeadBase", htf, 0f, 16f);
             Rigidbody2D baseBody = baseObject.Body(RigidbodyType2D.Kinematic);
             var neck = new Rigidbody2D[4];
             var nodes = new Transform[neck.Length];
             Rigidbody2D previous = baseBody;
             for (int i = 0; i < neck.Length; i++) {
-                GameObject node = Shown("NeckNode" + (i + 1), htf, 0f, 16f - 1.2f * (i + 1));
+                GameObject node = Scene.Shown("NeckNode" + (i + 1), htf, 0f, 16f - 1.2f * (i + 1));
                 neck[i] = Hinged(node, previous, 0.6f);
                 nodes[i] = node.transform;
                 previous = neck[i];
             }
             GameObject headNode = Scene.Make("HeadNode", baseObject, 0f, -6f);
             Rigidbody2D headBody = Hinged(headNode, previous, 0.6f);
-            GameObject head = Shown("Head", headNode, 0f, 0f);
+            GameObject head = Scene.Shown("Head", headNode, 0f, 0f);
             head.tag = TagsAndStrings.TOUGH_ENEMY;
             head.GetComponent<SpriteRenderer>().size = new Vector2(1.4f, 1.4f);
             CircleCollider2D headCollider = head.Add<CircleCollider2D>("m_Radius", 0.7f);
@@ -217,7 +211,7 @@ namespace LanleVo.Start {
                 "shotTiming", hard ? new WaitTime[] { WaitTime.TWO, WaitTime.THREE } : new WaitTime[] { WaitTime.THREE, WaitTime.FOUR },
                 "shieldAnimator", shieldAnimator, "swingSmoothTime", 1f, "upDownSmoothTime", 1f,
                 "upDownTiming", new WaitTime[] { WaitTime.THREE, WaitTime.FOUR },
-                "leftTail", Shown("LeftTail", htf, -3f, 7f).Add<Animator>(), "rightTail", Shown("RightTail", htf, 3f, 7f).Add<Animator>(),
+                "leftTail", Scene.Shown("LeftTail", htf, -3f, 7f).Add<Animator>(), "rightTail", Scene.Shown("RightTail", htf, 3f, 7f).Add<Animator>(),
                 "tailSequenceBetweenBuffer", WaitTime.ONE, "tailAttackProbability", 0.5f);
             shield.Add<AsteroidBeltElectricShield>("head", controller);
 
@@ -240,12 +234,12 @@ namespace LanleVo.Start {
         /// </summary>
         private static GameObject Wyrm(GameObject orbit, bool hard, out AsteroidBeltWyrmHealth health) {
             GameObject wyrm = Scene.Make("Wyrm", orbit);
-            GameObject head = Shown("WyrmHead", wyrm, 0f, 11f);
+            GameObject head = Scene.Shown("WyrmHead", wyrm, 0f, 11f);
             Rigidbody2D headBody = head.Body(RigidbodyType2D.Kinematic);
             var links = new Rigidbody2D[5];
             Rigidbody2D previous = headBody;
             for (int i = 0; i < links.Length; i++) {
-                previous = links[i] = Hinged(Shown(i == links.Length - 1 ? "WyrmTail" : "WyrmLink" + (i + 1), wyrm, 0f, 11.9f + 0.9f * i), previous, -0.45f);
+                previous = links[i] = Hinged(Scene.Shown(i == links.Length - 1 ? "WyrmTail" : "WyrmLink" + (i + 1), wyrm, 0f, 11.9f + 0.9f * i), previous, -0.45f);
                 links[i].drag = 5f;
             }
             GameObject tail = links[links.Length - 1].gameObject;
@@ -290,12 +284,6 @@ namespace LanleVo.Start {
             return Scene.Make(name, parent).Add<ParticleSystem>("m_PlayOnAwake", false, "m_Loop", false);
         }
 
-        private static GameObject Shown(string name, GameObject parent, float x, float y) {
-            GameObject go = Scene.Make(name, parent, x, y);
-            go.Add<SpriteRenderer>();
-            return go;
-        }
-
         private static GameObject MeteorSessionPrefab() {
             GameObject session = Scene.Prefab("MeteorSession");
             EnemyTemplateConfig template = session.Add<EnemyTemplateConfig>("config", Scene.Value<EnemyTemplate>(
@@ -318,18 +306,12 @@ namespace LanleVo.Start {
             return shot;
         }
 
-        /// <summary>Kept inactive, so a clone wakes only when taken from its pool with its values set.</summary>
-        private static GameObject Pooled(GameObject prefab, int amount) {
-            prefab.SetActive(false);
-            return Scene.Pool(prefab, amount);
-        }
-
         public static EnemyPool[] EnemyPools() {
-            return new EnemyPool[] { Scene.Value<EnemyPool>("enemy", EnemyType.METEOR_SESSION, "pool", Pooled(MeteorSessionPrefab(), 2)) };
+            return new EnemyPool[] { Scene.Value<EnemyPool>("enemy", EnemyType.METEOR_SESSION, "pool", Scene.Pool(MeteorSessionPrefab(), 2)) };
         }
 
         public static ShotPool[] ShotPools() {
-            return new ShotPool[] { Scene.Value<ShotPool>("shotType", ShotType.ASTEROID_BELT_SHOT, "pool", Pooled(ShotPrefab(), 8)) };
+            return new ShotPool[] { Scene.Value<ShotPool>("shotType", ShotType.ASTEROID_BELT_SHOT, "pool", Scene.Pool(ShotPrefab(), 8)) };
         }
 
         public static ShotSpawnPool[] ShotSpawnPools() {

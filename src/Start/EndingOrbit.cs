@@ -54,17 +54,14 @@ namespace LanleVo.Start {
         }
 
         private static GameObject Shown(string name, GameObject parent, float x, float y, bool active) {
-            GameObject go = Scene.Make(name, parent, x, y);
-            go.Add<SpriteRenderer>();
+            GameObject go = Scene.Shown(name, parent, x, y);
             go.SetActive(active);
             return go;
         }
 
         private static GameObject Background(string name, GameObject parent, bool active) {
-            GameObject go = Shown(name, parent, 0f, 8f, active);
-            go.GetComponent<SpriteRenderer>().size = new Vector2(9f, 32f);
-            go.Add<VerticalBackgroundScroller>("tileSizeY", 16f, "rateOfChange", 0.1f,
-                "backgroundTempo", new BackgroundTempo[] { Scene.Value<BackgroundTempo>("time", 0f, "speed", 1f) });
+            GameObject go = Scene.Background(name, parent, 0f, 1f).gameObject;
+            go.SetActive(active);
             return go;
         }
 

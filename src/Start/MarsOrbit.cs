@@ -28,13 +28,8 @@ namespace LanleVo.Start {
             AudioSource theme = orbit.Sound("MarsTheme", 24f);
             AudioSource bossTheme = orbit.Sound("MarsBossTheme", 40f, 1f, true);
 
-            GameObject background = Shown("MarsBackground", orbit, 0f, 8f, new Vector2(9f, 32f));
-            background.Add<VerticalBackgroundScroller>("tileSizeY", 16f, "rateOfChange", 0.1f, "backgroundTempo", new BackgroundTempo[] {
-                Scene.Value<BackgroundTempo>("time", 0f, "speed", 1f), Scene.Value<BackgroundTempo>("time", 12f, "speed", 2f) });
-
-            GameObject intro = Shown("MarsIntro", orbit, 0f, 2f, new Vector2(4f, 1f));
-            intro.Add<OrbitIntroduction>("myAnimator", intro.Add<Animator>());
-            intro.SetActive(false);
+            VerticalBackgroundScroller background = Scene.Background("MarsBackground", orbit, 0f, 1f, 12f, 2f);
+            GameObject intro = Scene.Introduction("MarsIntro", orbit, 2f);
 
             GameObject boss = Boss(orbit, hard, bossTheme, out Transform planet);
 
@@ -49,7 +44,7 @@ namespace LanleVo.Start {
 
             TempoSchedule schedule = new TempoSchedule();
             schedule.tempoTimes = Schedule(hard);
-            orbit.Add<OrbitController>("backgroundScroller", background.GetComponent<VerticalBackgroundScroller>(),
+            orbit.Add<OrbitController>("backgroundScroller", background,
                 "orbitTheme", theme, "bossTheme", bossTheme, "tempoSchedule", schedule,
                 "bossEntryTime", 6f, "boss", boss, "bossExplosion", marsExplosion, "orbitIntro", intro);
             return orbit;

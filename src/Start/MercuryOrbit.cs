@@ -22,20 +22,13 @@ namespace LanleVo.Start {
             AudioSource orbitTheme = orbit.Sound("MercuryTheme", 30f);
             AudioSource bossTheme = orbit.Sound("MercuryBossTheme", 60f, 1f, true);
 
-            GameObject background = Scene.Make("MercuryBackground", orbit, 0f, 8f);
-            background.Add<SpriteRenderer>().size = new Vector2(9f, 32f);
-            background.Add<VerticalBackgroundScroller>("tileSizeY", 16f, "rateOfChange", 0.1f, "backgroundTempo", new BackgroundTempo[] {
-                Scene.Value<BackgroundTempo>("time", 0f, "speed", 1f), Scene.Value<BackgroundTempo>("time", 20f, "speed", 2f) });
-
-            GameObject intro = Scene.Make("MercuryIntroduction", orbit);
-            intro.Add<SpriteRenderer>();
-            intro.Add<OrbitIntroduction>("myAnimator", intro.Add<Animator>());
-            intro.SetActive(false);
+            VerticalBackgroundScroller background = Scene.Background("MercuryBackground", orbit, 0f, 1f, 20f, 2f);
+            GameObject intro = Scene.Introduction("MercuryIntroduction", orbit, 0f);
 
             GameObject boss = Boss(orbit, bossTheme, hard);
             GameObject explosion = Scene.Make("MercuryExplosion", orbit);
-            GameObject popping = Shown("MercuryPopping", explosion, 0f, 0f);
-            GameObject expand = Shown("MercuryExpand", explosion, 0f, 0f);
+            GameObject popping = Scene.Shown("MercuryPopping", explosion, 0f, 0f);
+            GameObject expand = Scene.Shown("MercuryExpand", explosion, 0f, 0f);
             popping.SetActive(false);
             expand.SetActive(false);
             MercuryExplosion mercuryExplosion = explosion.Add<MercuryExplosion>("duration", WaitTime.THREE, "bossTransform", boss.transform,
@@ -46,7 +39,7 @@ namespace LanleVo.Start {
 
             TempoSchedule schedule = new TempoSchedule();
             schedule.tempoTimes = Schedule(hard);
-            orbit.Add<OrbitController>("backgroundScroller", background.GetComponent<VerticalBackgroundScroller>(),
+            orbit.Add<OrbitController>("backgroundScroller", background,
                 "orbitTheme", orbitTheme, "bossTheme", bossTheme, "tempoSchedule", schedule, "bossEntryTime", 1f,
                 "boss", boss, "bossExplosion", mercuryExplosion, "orbitIntro", intro);
             return orbit;
@@ -98,7 +91,7 @@ namespace LanleVo.Start {
             MercuryStar[] stars = new MercuryStar[starX.Length];
             AutomaticShooter[] shooters = new AutomaticShooter[starX.Length];
             for (int i = 0; i < stars.Length; i++) {
-                GameObject star = Shown("MercuryStar" + (i + 1), orbiter, starX[i], 0f);
+                GameObject star = Scene.Shown("MercuryStar" + (i + 1), orbiter, starX[i], 0f);
                 Rigidbody2D starBody = star.Body(RigidbodyType2D.Dynamic);
                 stars[i] = star.Add<MercuryStar>("body", starBody, "wheelJoint", star.Add<WheelJoint2D>("m_ConnectedRigidBody", orbiterBody));
                 GameObject spawn = Scene.Make("ShotSpawn", star, 0f, -0.5f);
@@ -116,12 +109,6 @@ namespace LanleVo.Start {
                 "postDeflectExplosion", IMPACT, "faceAnimator", face, "controller", boss.GetComponent<MercuryController>());
             boss.SetActive(false);
             return boss;
-        }
-
-        private static GameObject Shown(string name, GameObject parent, float x, float y) {
-            GameObject go = Scene.Make(name, parent, x, y);
-            go.Add<SpriteRenderer>();
-            return go;
         }
 
         private static GameObject Enemy(string name, string tag, float radius) {
@@ -179,7 +166,7 @@ namespace LanleVo.Start {
             GameObject spawn = Scene.Make("ShotSpawn", dwarf, 0f, -0.6f);
             AutomaticShooter shooter = dwarf.Add<AutomaticShooter>("startDelay", WaitTime.NONE, "shotType", ShotType.DWARF_SHOT, "shotSpawn", spawn,
                 "timeBetweenShots", WaitTime.ONE_500, "shotSpeed", 4f, "shotDamage", 2f, "enemyTemplate", template);
-            GameObject moon = Shown("DwarfMoon", dwarf, 1f, 0f);
+            GameObject moon = Scene.Shown("DwarfMoon", dwarf, 1f, 0f);
             Orbiter orbiter = moon.Add<Orbiter>("body", moon.Body(RigidbodyType2D.Dynamic), "rotationSpeedRange", new FloatValueRange(90f, 180f),
                 "wheelJoint", moon.Add<WheelJoint2D>("m_ConnectedRigidBody", body, "m_Anchor", new Vector2(-1f, 0f)));
             dwarf.Add<Dwarf>("body", body, "springJoint", spring, "shooter", shooter, "orbiter", orbiter,
@@ -198,25 +185,19 @@ namespace LanleVo.Start {
             return shot;
         }
 
-        /// <summary>Kept inactive, so a clone wakes only when taken from its pool with its template set.</summary>
-        private static GameObject Pooled(GameObject prefab, int amount) {
-            prefab.SetActive(false);
-            return Scene.Pool(prefab, amount);
-        }
-
         public static EnemyPool[] EnemyPools() {
             return new EnemyPool[] {
-                Scene.Value<EnemyPool>("enemy", EnemyType.METEOR, "pool", Pooled(MeteorPrefab(), 6)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.JUGGLER, "pool", Pooled(JugglerPrefab(), 4)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.JUGGLER_SESSION, "pool", Pooled(JugglerSessionPrefab(), 2)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.DWARF, "pool", Pooled(DwarfPrefab(), 2)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.METEOR, "pool", Scene.Pool(MeteorPrefab(), 6)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.JUGGLER, "pool", Scene.Pool(JugglerPrefab(), 4)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.JUGGLER_SESSION, "pool", Scene.Pool(JugglerSessionPrefab(), 2)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.DWARF, "pool", Scene.Pool(DwarfPrefab(), 2)),
             };
         }
 
         public static ShotPool[] ShotPools() {
             return new ShotPool[] {
-                Scene.Value<ShotPool>("shotType", ShotType.MERCURY_SHOT, "pool", Pooled(ShotPrefab("MercuryShot"), 8)),
-                Scene.Value<ShotPool>("shotType", ShotType.DWARF_SHOT, "pool", Pooled(ShotPrefab("DwarfShot"), 6)),
+                Scene.Value<ShotPool>("shotType", ShotType.MERCURY_SHOT, "pool", Scene.Pool(ShotPrefab("MercuryShot"), 8)),
+                Scene.Value<ShotPool>("shotType", ShotType.DWARF_SHOT, "pool", Scene.Pool(ShotPrefab("DwarfShot"), 6)),
             };
         }
 

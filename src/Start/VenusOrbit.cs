@@ -27,15 +27,8 @@ namespace LanleVo.Start {
             AudioSource orbitTheme = orbit.Sound("VenusTheme", 30f);
             AudioSource bossTheme = orbit.Sound("VenusBossTheme", 60f, 1f, true);
 
-            GameObject background = Scene.Make("VenusBackground", orbit, 0f, 8f);
-            background.Add<SpriteRenderer>().size = new Vector2(9f, 32f);
-            background.Add<VerticalBackgroundScroller>("tileSizeY", 16f, "rateOfChange", 0.1f, "backgroundTempo", new BackgroundTempo[] {
-                Scene.Value<BackgroundTempo>("time", 0f, "speed", 1f), Scene.Value<BackgroundTempo>("time", 20f, "speed", 2f) });
-
-            GameObject intro = Scene.Make("VenusIntroduction", orbit);
-            intro.Add<SpriteRenderer>();
-            intro.Add<OrbitIntroduction>("myAnimator", intro.Add<Animator>());
-            intro.SetActive(false);
+            VerticalBackgroundScroller background = Scene.Background("VenusBackground", orbit, 0f, 1f, 20f, 2f);
+            GameObject intro = Scene.Introduction("VenusIntroduction", orbit, 0f);
 
             GameObject boss = Boss(orbit, hard);
             GameObject explosion = Scene.Make("VenusExplosion", orbit);
@@ -51,7 +44,7 @@ namespace LanleVo.Start {
 
             TempoSchedule schedule = new TempoSchedule();
             schedule.tempoTimes = Schedule(hard);
-            orbit.Add<OrbitController>("backgroundScroller", background.GetComponent<VerticalBackgroundScroller>(),
+            orbit.Add<OrbitController>("backgroundScroller", background,
                 "orbitTheme", orbitTheme, "bossTheme", bossTheme, "tempoSchedule", schedule, "bossEntryTime", 1f,
                 "boss", boss, "bossExplosion", bossExplosion, "orbitIntro", intro);
             return orbit;
@@ -232,21 +225,15 @@ namespace LanleVo.Start {
             return spawn;
         }
 
-        /// <summary>Kept inactive, so a clone wakes only when taken from its pool with its template set.</summary>
-        private static GameObject Pooled(GameObject prefab, int amount) {
-            prefab.SetActive(false);
-            return Scene.Pool(prefab, amount);
-        }
-
         public static EnemyPool[] EnemyPools() {
             return new EnemyPool[] {
-                Scene.Value<EnemyPool>("enemy", EnemyType.ELECTRIC_METEOR, "pool", Pooled(ElectricMeteorPrefab(), 8)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.DECOY_ELECTRIC_METEOR, "pool", Pooled(DecoyMeteorPrefab(), 6)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.ALTERNATING_ELECTRIC_METEOR, "pool", Pooled(AlternatingPrefab(), 3)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER, "pool", Pooled(StationShooterPrefab(), 3)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER_SESSION_1, "pool", Pooled(ShooterSession1Prefab(), 1)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER_SESSION_2, "pool", Pooled(SessionPrefab<StationShooterSession2>("StationShooterSession2"), 1)),
-                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER_SESSION_X, "pool", Pooled(SessionX(), 1)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.ELECTRIC_METEOR, "pool", Scene.Pool(ElectricMeteorPrefab(), 8)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.DECOY_ELECTRIC_METEOR, "pool", Scene.Pool(DecoyMeteorPrefab(), 6)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.ALTERNATING_ELECTRIC_METEOR, "pool", Scene.Pool(AlternatingPrefab(), 3)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER, "pool", Scene.Pool(StationShooterPrefab(), 3)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER_SESSION_1, "pool", Scene.Pool(ShooterSession1Prefab(), 1)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER_SESSION_2, "pool", Scene.Pool(SessionPrefab<StationShooterSession2>("StationShooterSession2"), 1)),
+                Scene.Value<EnemyPool>("enemy", EnemyType.STATION_SHOOTER_SESSION_X, "pool", Scene.Pool(SessionX(), 1)),
             };
         }
 
@@ -258,14 +245,14 @@ namespace LanleVo.Start {
 
         public static ShotPool[] ShotPools() {
             return new ShotPool[] {
-                Scene.Value<ShotPool>("shotType", ShotType.VENUS_SHOT, "pool", Pooled(ShotPrefab(), 6)),
+                Scene.Value<ShotPool>("shotType", ShotType.VENUS_SHOT, "pool", Scene.Pool(ShotPrefab(), 6)),
             };
         }
 
         public static ShotSpawnPool[] ShotSpawnPools() {
             return new ShotSpawnPool[] {
-                Scene.Value<ShotSpawnPool>("shotSpawn", ShotSpawnType.VENUS_ELECTRIC_SHOT_SPAWN, "pool", Pooled(SpawnPrefab("VenusElectricShotSpawn"), 4)),
-                Scene.Value<ShotSpawnPool>("shotSpawn", ShotSpawnType.VENUS_DEFLECT_SHOT_SPAWN, "pool", Pooled(SpawnPrefab("VenusDeflectShotSpawn"), 4)),
+                Scene.Value<ShotSpawnPool>("shotSpawn", ShotSpawnType.VENUS_ELECTRIC_SHOT_SPAWN, "pool", Scene.Pool(SpawnPrefab("VenusElectricShotSpawn"), 4)),
+                Scene.Value<ShotSpawnPool>("shotSpawn", ShotSpawnType.VENUS_DEFLECT_SHOT_SPAWN, "pool", Scene.Pool(SpawnPrefab("VenusDeflectShotSpawn"), 4)),
             };
         }
     }
