@@ -37,14 +37,6 @@ namespace UnityEngine {
                                p.z + screen.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 world) {
-            Vector2 half = HalfExtents;
-            Vector3 p = transform.position;
-            return new Vector3(((world.x - p.x) / half.x + 1f) / 2f * ScreenWidth,
-                               ((world.y - p.y) / half.y + 1f) / 2f * ScreenHeight,
-                               world.z - p.z);
-        }
-
         public Ray ScreenPointToRay(Vector3 screen) {
             Vector3 origin = ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f));
             return new Ray(origin, transform.forward);

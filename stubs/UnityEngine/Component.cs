@@ -65,6 +65,5 @@ namespace UnityEngine {
         public void StopCoroutine(string methodName) { World.StopCoroutines(this, c => c.MethodName == methodName); }
         public void StopAllCoroutines() { World.StopCoroutines(this, c => true); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine {
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator {
         public abstract bool keepWaiting { get; }

@@ -6,7 +6,6 @@ using System.IO;
 namespace UnityEngine {
     public static class Debug {
         public static void Log(object message) { Host.WriteLine(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Host.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Host.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Host.WriteLine("Exception: " + exception); }
     }

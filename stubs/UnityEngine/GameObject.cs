@@ -109,6 +109,5 @@ namespace UnityEngine {
             return World.LiveObjects().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
         }
 
-        public void SendMessage(string methodName) { foreach (var mb in ComponentList.OfType<MonoBehaviour>().ToArray()) World.Send(mb, methodName, null); }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine {
             set { Directory.CreateDirectory(value); Application.persistentDataPath = value; }
         }
 
-        public static void Seed(int seed) { Random.InitState(seed); }
 
         public static void Frame() { World.Frame(); }
 

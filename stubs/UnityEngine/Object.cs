@@ -62,12 +62,6 @@ namespace UnityEngine {
             World.ScheduleDestroy(obj, Time.time + Mathf.Max(0f, t));
         }
 
-        public static void DestroyImmediate(Object obj) {
-            if (IsNull(obj)) return;
-            World.DestroyNow(obj);
-        }
-
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static Object FindObjectOfType(Type type) {
             return FindObjectsOfType(type).FirstOrDefault();
