@@ -54,7 +54,6 @@ namespace LanleVo.Start {
 
             GameObject bossWarning = Scene.Make("BossWarning", scene, 0f, 2f);
             bossWarning.Add<SpriteRenderer>();
-            bossWarning.Sound("BossWarning", 2f);
             bossWarning.Add<DisableByTime>("lifeTime", WaitTime.TWO);
             bossWarning.SetActive(false);
 
