@@ -57,11 +57,7 @@ namespace LanleVo.Start {
             bossWarning.Add<DisableByTime>("lifeTime", WaitTime.TWO);
             bossWarning.SetActive(false);
 
-            GameObject warp = Scene.Make("Warp", scene);
-            warp.Add<SpriteRenderer>();
-            warp.Add<Expand>("expandAnimator", warp.Add<Animator>());
-            warp.Add<DisableByTime>("lifeTime", WaitTime.ONE);
-            warp.SetActive(false);
+            GameObject warp = Expanding("Warp", scene, WaitTime.ONE);
 
             Scene.Make("Registrar", scene).Add<Registrar>("gameCamera", camera, "bossWarning", bossWarning, "warp", warp);
 
@@ -97,6 +93,15 @@ namespace LanleVo.Start {
             return earth;
         }
 
+        /// <summary>A hidden effect that expands when shown and is gone after its life time.</summary>
+        private static GameObject Expanding(string name, GameObject parent, WaitTime lifeTime) {
+            GameObject effect = Scene.Shown(name, parent, 0f, 0f);
+            effect.Add<Expand>("expandAnimator", effect.Add<Animator>());
+            effect.Add<DisableByTime>("lifeTime", lifeTime);
+            effect.SetActive(false);
+            return effect;
+        }
+
         private static GameObject Placard(string name) {
             GameObject placard = Scene.Prefab(name);
             placard.Add<Image>();
@@ -130,11 +135,7 @@ namespace LanleVo.Start {
             defeatExplosion.Add<EarthExplosionExpansion>("animator", defeatExplosion.Add<Animator>());
             defeatExplosion.Add<DisableByTime>("lifeTime", WaitTime.TWO);
             defeatExplosion.SetActive(false);
-            GameObject reviveBloom = Scene.Make("ReviveBloom", earth);
-            reviveBloom.Add<SpriteRenderer>();
-            reviveBloom.Add<Expand>("expandAnimator", reviveBloom.Add<Animator>());
-            reviveBloom.Add<DisableByTime>("lifeTime", WaitTime.TWO);
-            reviveBloom.SetActive(false);
+            GameObject reviveBloom = Expanding("ReviveBloom", earth, WaitTime.TWO);
             GameObject refill = Scene.Make("HealthRefill", earth);
             ParticleSystem refillParticles = refill.Add<ParticleSystem>("m_PlayOnAwake", false);
 

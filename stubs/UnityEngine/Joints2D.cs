@@ -226,8 +226,8 @@ namespace UnityEngine {
         }
     }
 
-    /// <summary>Pins its anchor to the connected anchor and lets the body turn around it; a used motor turns it.</summary>
-    public sealed class HingeJoint2D : AnchoredJoint2D {
+    /// <summary>What the hinge and the wheel share here: the anchor pinned, and a used motor turns the body.</summary>
+    public abstract class PinnedJoint2D : AnchoredJoint2D {
         [SerializeField] private bool m_UseMotor;
         [SerializeField] private JointMotor2D m_Motor = new JointMotor2D { maxMotorTorque = 10000f };
 
@@ -238,17 +238,10 @@ namespace UnityEngine {
         internal override void SolveVelocity() { DriveMotor(m_UseMotor, m_Motor); PinVelocity(); }
         internal override void SolvePosition() { PinPosition(); }
     }
+
+    /// <summary>Pins its anchor to the connected anchor and lets the body turn around it; a used motor turns it.</summary>
+    public sealed class HingeJoint2D : PinnedJoint2D { }
 
     /// <summary>Like the hinge here (its suspension is taken as stiff): pins the anchor; a used motor turns the body.</summary>
-    public sealed class WheelJoint2D : AnchoredJoint2D {
-        [SerializeField] private bool m_UseMotor;
-        [SerializeField] private JointMotor2D m_Motor = new JointMotor2D { maxMotorTorque = 10000f };
-
-        public bool useMotor { get { return m_UseMotor; } set { m_UseMotor = value; } }
-        public JointMotor2D motor { get { return m_Motor; } set { m_Motor = value; } }
-
-        internal override bool MotorOn { get { return m_UseMotor; } }
-        internal override void SolveVelocity() { DriveMotor(m_UseMotor, m_Motor); PinVelocity(); }
-        internal override void SolvePosition() { PinPosition(); }
-    }
+    public sealed class WheelJoint2D : PinnedJoint2D { }
 }
