@@ -47,6 +47,20 @@ namespace LanleVo.Tests {
         }
 
         [Fact]
+        public void TheReadmesPunchOnAPageLoadsItsOrbitAndLeavesTheRotatorsAlone() {
+            Play.Start();
+            Hit(-2f, 1.5f);
+            Host.Run(10f);
+            AudioSource rotator = Part("OrbitSelectOrbit/BackRotator").GetComponent<AudioSource>();
+            Host.TouchDown(1, 210f, 420f);
+            Host.TouchMove(1, 400f, 800f);
+            Host.Run(0.1f);
+            Host.TouchMove(1, 480f, 1020f);
+            Assert.False(Host.RunUntil(() => rotator.isPlaying, 2f));
+            Assert.NotNull(GameObject.Find("MercuryOrbit(Clone)"));
+        }
+
+        [Fact]
         public void TheSliderFlipsTheModeWhichTheNextChoiceSavesForTheHardMap() {
             Play.Start();
             GameObject slider = Part("MainMenuOrbit/DifficultySlider");

@@ -47,8 +47,10 @@ namespace LanleVo.Start {
                 "venusPlaceholder", Placeholder("Venus", orbit),
                 "marsPlaceholder", Placeholder("Mars", orbit),
                 "asteroidBeltPlaceholder", Placeholder("AsteroidBelt", orbit));
+            // The rotators' inner edges stand more than a fist's width (1) beside the pages' (x ±1), so that
+            // a fist pushed out of a page's side doesn't touch a rotator.
             foreach (bool forward in new[] { false, true }) {
-                GameObject rotator = Item(forward ? "ForwardRotator" : "BackRotator", orbit, forward ? 3f : -3f, 0f, false);
+                GameObject rotator = Item(forward ? "ForwardRotator" : "BackRotator", orbit, forward ? 3f : -3f, 0f, false, 1.5f);
                 rotator.Add<OrbitSelectRotator>("orbitSelectController", controller,
                     "buttonSound", rotator.Sound("RotatorButton", 0.5f), "isForward", forward);
             }
