@@ -48,8 +48,11 @@ namespace LanleVo.Tests {
             Assert.True(Host.RunUntil(() => electric.GetActiveObjects().Count > 0 && meteors.GetActiveObjects().Count > 0, 6f));
             Assert.True(Host.RunUntil(() => shots.GetActiveObjects().Count > 0, 6f));
             Assert.Contains("AsteroidBeltTail (", Host.Screen());
+            Transform tail = ring.transform.Find("AsteroidBeltTail");
+            Vector2 place = tail.localPosition;
 
             Assert.True(Host.RunUntil(() => body.rotation <= -51.5f, 12f));
+            Assert.True(Vector2.Distance(place, tail.localPosition) < 0.1f, "tail at " + tail.localPosition + " on the ring, laid at " + place);
             Assert.True(Host.RunUntil(() => (body.position - new Vector2(0.5f, -7f)).sqrMagnitude < 0.04f, 3f));
             Assert.True(Host.RunUntil(() => body.rotation <= -71.5f, 10f));
             Assert.True(Host.RunUntil(() => body.rotation <= -91.5f, 10f));

@@ -8,6 +8,7 @@ using TouchScript.Utils;
 
 using LanleVo.Destroy;
 using LanleVo.Effect;
+using LanleVo.Enemy;
 using LanleVo.Health;
 using LanleVo.Pool;
 using LanleVo.Start;
@@ -149,6 +150,30 @@ namespace LanleVo.Tests {
             Assert.False(meteor.activeSelf);
             Assert.Empty(pool.GetActiveObjects());
             Assert.Same(meteor, pool.GetPooledObject());
+        }
+
+        [Fact]
+        public void AJugglerSwitchedOffByItsLastHitComesBackFromItsPoolToBeHitAndSwitchedOffAgain() {
+            TestOrbit.Load("JugglerTester");
+            ObjectPool pool = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.JUGGLER);
+            GameObject juggler = pool.GetPooledObject();
+            foreach (string fist in new[] { "LeftEarthFist", "RightEarthFist" }) {
+                Assert.Same(juggler, pool.GetPooledObject());
+                juggler.transform.position = new Vector3(0f, 3f, 0f);
+                juggler.SetActive(true);
+                juggler.GetComponent<Juggler>().MakeOneHitKill();
+                GameObject hitter = Scene.Make(fist, null, 0f, -3f, "PlayerFist");
+                hitter.Body(RigidbodyType2D.Kinematic);
+                hitter.Add<CircleCollider2D>();
+                for (int hit = 0; hit < 2; hit++) {
+                    hitter.transform.position = juggler.transform.position + Vector3.down * 0.9f;
+                    Host.Frame();
+                    hitter.transform.position = new Vector3(0f, -3f, 0f);
+                    Host.Frame();
+                }
+                Assert.False(juggler.activeSelf);
+                Object.Destroy(hitter);
+            }
         }
 
         [Fact]

@@ -187,7 +187,6 @@ namespace LanleVo.Start {
             CircleCollider2D fistCollider = fistObject.Add<CircleCollider2D>("m_Radius", 0.5f);
             PunchMetrics metrics = fistObject.Add<PunchMetrics>();
             ScaledDamage damage = fistObject.Add<ScaledDamage>("damageFactor", 50f);
-            fistObject.Add<FistBoundary>("fistBoundaryCollider", fistCollider);
             EarthFist earthFist = fistObject.Add<EarthFist>(
                 "shoulderBody", bodies[0], "upperArmBody", bodies[1], "elbowBody", bodies[2], "lowerArmBody", bodies[3],
                 "earthBody", earthBody,

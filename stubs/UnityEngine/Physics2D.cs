@@ -185,10 +185,13 @@ namespace UnityEngine {
 
         internal void Turn(float degrees) { Shift(Vector2.zero, degrees); }
 
-        /// <summary>Moves the body's transform; bodies on child objects keep their world pose, as each body is its own.</summary>
+        /// <summary>
+        /// Moves the body's transform; dynamic bodies on child objects keep their world pose, as each is its own, while
+        /// kinematic and static ones ride along with their parent's transform.
+        /// </summary>
         private void Shift(Vector2 delta, float degrees) {
             Transform t = transform;
-            Rigidbody2D[] inner = t.childCount > 0 ? GetComponentsInChildren<Rigidbody2D>(true) : new Rigidbody2D[0];
+            Rigidbody2D[] inner = t.childCount > 0 ? GetComponentsInChildren<Rigidbody2D>(true).Where(b => b.IsDynamic).ToArray() : new Rigidbody2D[0];
             var poses = inner.Select(b => (b.transform.position, b.transform.rotation)).ToArray();
             if (degrees != 0f) {
                 float a = rotation;
@@ -548,8 +551,7 @@ namespace UnityEngine {
             foreach (var pair in previous) {
                 if (current.TryGetValue(pair.Key, out Contact now) && now.Trigger == pair.Value.Trigger) continue;
                 Contact c = pair.Value;
-                if (c.EnteredA) Send(c, true, "Exit", false);
-                if (c.EnteredB) Send(c, false, "Exit", false);
+                Exit(c);
             }
             foreach (var pair in current) {
                 Contact c = pair.Value;
@@ -557,8 +559,30 @@ namespace UnityEngine {
                 bool enteredA = known && before.EnteredA, enteredB = known && before.EnteredB;
                 c.EnteredA = Send(c, true, enteredA ? "Stay" : "Enter", true) || enteredA;
                 c.EnteredB = Send(c, false, enteredB ? "Stay" : "Enter", true) || enteredB;
-                touching[pair.Key] = c;
+                if (Live(c.A) && Live(c.B)) touching[pair.Key] = c;
+                else Exit(c);
             }
+        }
+
+        /// <summary>
+        /// Unity's callbacksOnDisable: when a touching collider is disabled, deactivated or destroyed (going: the object
+        /// about to be destroyed), its contacts end at once with Exit to each side that got Enter, the side switched off
+        /// included.
+        /// </summary>
+        internal static void SwitchedOff(Transform going) {
+            foreach (var pair in touching.ToArray()) {
+                Contact c = pair.Value;
+                if (Live(c.A) && Live(c.B) && !Going(c.A, going) && !Going(c.B, going)) continue;
+                touching.Remove(pair.Key);
+                Exit(c);
+            }
+        }
+
+        private static bool Going(Collider2D c, Transform going) { return going != null && c.transform.IsChildOf(going); }
+
+        private static void Exit(Contact c) {
+            if (c.EnteredA) Send(c, true, "Exit", false);
+            if (c.EnteredB) Send(c, false, "Exit", false);
         }
 
         /// <summary>
@@ -581,8 +605,8 @@ namespace UnityEngine {
                     : new[] { new ContactPoint2D(c.Point, normal, c.Separation, other, own) };
                 arg = new Collision2D(own, other, ownBody, otherBody, contacts, sideA ? -c.RelativeVelocity : c.RelativeVelocity);
             }
-            World.SendToObject(own.gameObject, name, arg);
-            if (ownBody != null && ownBody.gameObject != own.gameObject) World.SendToObject(ownBody.gameObject, name, arg);
+            World.SendToObject(own.gameObject, name, arg, !needLive);
+            if (ownBody != null && ownBody.gameObject != own.gameObject) World.SendToObject(ownBody.gameObject, name, arg, !needLive);
             return true;
         }
 

@@ -78,12 +78,12 @@ namespace UnityEngine {
 
         /// <summary>
         /// Sends a message to every script on an active object, as Unity's physics does (disabled
-        /// scripts get collision messages too).
+        /// scripts get collision messages too); evenInactive sends it to an inactive object's scripts as well.
         /// </summary>
-        internal static void SendToObject(GameObject go, string name, object argument) {
+        internal static void SendToObject(GameObject go, string name, object argument, bool evenInactive = false) {
             if (go == null) return;
             foreach (MonoBehaviour mb in go.ComponentList.OfType<MonoBehaviour>().ToArray()) {
-                if (!mb.destroyed && go.activeInHierarchy) Send(mb, name, argument);
+                if (!mb.destroyed && (evenInactive || go.activeInHierarchy)) Send(mb, name, argument);
             }
         }
 
@@ -106,7 +106,10 @@ namespace UnityEngine {
             bool isActive = go.activeInHierarchy;
             if (wasActive == isActive) return;
             if (isActive) WakeTree(go.transform);
-            else SleepTree(go.transform, true);
+            else {
+                SleepTree(go.transform, true);
+                Physics2D.SwitchedOff(null);
+            }
         }
 
         private static void WakeTree(Transform t) {
@@ -137,6 +140,7 @@ namespace UnityEngine {
         }
 
         internal static void EnabledChanged(Behaviour b) {
+            if (b is Collider2D && !b.enabled) Physics2D.SwitchedOff(null);
             if (!(b is MonoBehaviour mb) || b.gameObject == null || !b.gameObject.activeInHierarchy) return;
             if (b.enabled) Activate(mb);
             else Deactivate(mb);
@@ -150,6 +154,7 @@ namespace UnityEngine {
             if (obj.destroyed) return;
             if (obj is GameObject go) {
                 if (go.activeInHierarchy) SleepTree(go.transform, true);
+                Physics2D.SwitchedOff(go.transform);
                 DestroyTree(go.transform);
                 go.transform.DetachFromParent();
             } else if (obj is Transform t) {
@@ -163,6 +168,7 @@ namespace UnityEngine {
                 }
                 c.destroyed = true;
                 c.gameObject.ComponentList.Remove(c);
+                if (c is Collider2D) Physics2D.SwitchedOff(null);
             } else {
                 obj.destroyed = true;
             }
