@@ -46,8 +46,8 @@ namespace LanleVo.Tests {
             Transform star = Active(EnemyType.ARC_STAR)[0].transform.Find("Star");
             Vector2 from = star.position;
             Host.Run(1f);
-            Assert.True(star.position.x > from.x + 3f && star.position.y < from.y);
-            Assert.Equal(16f, Vector2.Distance(star.position, new Vector2(0f, 12f)), new Near(0.1f));
+            Assert.True(star.position.x > from.x && star.position.y < from.y - 2f);
+            Assert.Equal(MarsOrbit.ArcRadius, Vector2.Distance(star.position, MarsOrbit.ArcAnchor), new Near(0.1f));
 
             Assert.True(Host.RunUntil(() => Active(EnemyType.ELECTRIC_MINE).Length == 2, 3f));
             float laid = theme.time;
@@ -61,10 +61,32 @@ namespace LanleVo.Tests {
             Assert.Equal(new[] { new Vector2(-2f, 3f), new Vector2(2f, 3f) },
                 Effects(EffectType.ELECTRIC_EXPLOSION).Select(e => (Vector2)e.transform.position).OrderBy(p => p.x), new Near(0.01f));
             Assert.Empty(Active(EnemyType.ELECTRIC_MINE));
+
+            // The mine laid at (-1.5, 1) stays there while the shooters from x -1.1 and 1.1 pass it.
+            Assert.True(Host.RunUntil(() => Active(EnemyType.ELECTRIC_MINE).Length == 1, 8f));
+            Assert.True(Host.RunUntil(() => Effects(EffectType.ELECTRIC_EXPLOSION).Length == 1, 5f));
+            Assert.Equal(new Vector2(-1.5f, 1f), (Vector2)Effects(EffectType.ELECTRIC_EXPLOSION)[0].transform.position, new Near(0.01f));
         }
 
         [Fact]
-        public void MarsThrowsCombosThatFistsBlockAndFallsToPunchesOnItsSore() {
+        public void AnArcStarStrikesTheEarthAtHomeButPassesItWeavedAside() {
+            Play.Start();
+            EarthHealth earth = GlobalObject.Instance.EarthHealth;
+            foreach (float tilt in new[] { 1f, 0f }) {
+                Host.Tilt(tilt);
+                Host.Run(1f);
+                GameObject arc = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.ARC_STAR).GetPooledObject();
+                arc.GetComponent<EnemyTemplateConfig>().Config = MarsOrbit.Arc();
+                arc.SetActive(true);
+                GameObject star = arc.transform.Find("Star").gameObject;
+                float before = earth.CurrentHealth;
+                Assert.True(Host.RunUntil(() => !star.activeInHierarchy, 15f));
+                Assert.Equal(tilt == 0f, earth.CurrentHealth < before);
+            }
+        }
+
+        [Fact]
+        public void MarsThrowsCombosThatFistsBlockAndFallsToPunchesOnItsSoreThenLeadsOnToTheBelt() {
             ToMars();
             MarsController mars = null;
             Assert.True(Host.RunUntil(() => (mars = UnityEngine.Object.FindObjectOfType<MarsController>()) != null, 40f));
@@ -99,6 +121,9 @@ namespace LanleVo.Tests {
             Assert.True(Host.RunUntil(() => GameObject.Find("VictoryShard") != null, 5f));
             SaveLoad.Load();
             Assert.Equal(GameState.MARS_COMPLETED, Game.currentGame.CurrentState);
+            Assert.True(Play.ToTheReport());
+            Play.Next();
+            Assert.True(Host.RunUntil(() => GameObject.Find("AsteroidBeltOrbit(Clone)") != null, 5f));
         }
 
         [Fact]

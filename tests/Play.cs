@@ -75,6 +75,42 @@ namespace LanleVo.Tests {
             Host.Run(0.6f);
         }
     
+        /// <summary>A punch straight up into the target: the fist goes below it first, so it meets it from underneath.</summary>
+        public static void Strike(Vector2 target) {
+            int id = target.x <= 0f ? 1 : 2;
+            Vector2 below = new Vector2(target.x, MainOrbit.LEFT_FIST_HOME.y);
+            Touch(id, below);
+            Host.Frames(3);
+            for (int i = 1; i <= 10; i++) {
+                Move(id, Vector2.Lerp(below, target, i / 10f));
+                Host.Frame();
+            }
+            Host.Run(0.1f);
+            Move(id, below);
+            Host.Run(0.2f);
+            Host.TouchUp(id);
+            Host.Run(0.3f);
+        }
+
+        /// <summary>After a stage is won: strikes the victory shard once it has come down, until the report shows.</summary>
+        public static bool ToTheReport() {
+            GameObject shard = null;
+            if (!Host.RunUntil(() => (shard = GameObject.Find("VictoryShard")) != null && shard.transform.position.y < 1.2f, 20f)) {
+                return false;
+            }
+            Host.Run(1f);
+            for (int i = 0; i < 3; i++) {
+                Strike(new Vector2(-0.5f, 1f));
+            }
+            return Host.RunUntil(() => Host.Screen().Contains("totalThrownField ("), 10f);
+        }
+
+        /// <summary>Strikes the report's button to the next orbit once it shows.</summary>
+        public static void Next() {
+            Host.Run(1.5f);
+            Strike(new Vector2(-0.5f, 0f));
+        }
+
         /// <summary>
         /// From the main menu to a stage, as a player goes: punches Start, turns orbit select's pages
         /// with the forward rotator to the stage's page, punches it and waits for the stage to load.

@@ -55,7 +55,7 @@ namespace LanleVo.Tests {
         }
 
         [Fact]
-        public void VenusFightsUntilPunchesBringItDownAndItsFallIsSaved() {
+        public void VenusFightsUntilPunchesBringItDownAndItsFallIsSavedAndLeadsOnToMars() {
             Play.Save(GameState.MERCURY_COMPLETED);
             ChooseVenus();
             Scene.Set(GlobalObject.Instance.EarthHealth, "testing", true);
@@ -83,6 +83,9 @@ namespace LanleVo.Tests {
             Assert.True(Host.RunUntil(() => GameObject.Find("VictoryShard") != null, 6f));
             SaveLoad.Load();
             Assert.Equal(GameState.VENUS_COMPLETED, Game.currentGame.CurrentState);
+            Assert.True(Play.ToTheReport());
+            Play.Next();
+            Assert.True(Host.RunUntil(() => GameObject.Find("MarsOrbit(Clone)") != null, 5f));
         }
 
         [Fact]

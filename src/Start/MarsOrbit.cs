@@ -22,6 +22,8 @@ namespace LanleVo.Start {
         public static readonly Vector2 Entry = new Vector2(0f, 12f);
         public static readonly Vector2 BattlePosition = new Vector2(0f, 2.5f);
         public const float PlanetRadius = 1.25f;
+        public static readonly Vector2 ArcAnchor = new Vector2(0f, 4.475f);
+        public const float ArcRadius = 8f;
 
         public static GameObject Build(bool hard) {
             GameObject orbit = Scene.Prefab(hard ? "MarsOrbitHard" : "MarsOrbit");
@@ -95,10 +97,13 @@ namespace LanleVo.Start {
                 "position", new Vector2(x, y), "lifeTime", WaitTime.FOUR);
         }
 
-        /// <summary>A star on a hinge above the screen, swinging in from the left, low over the Earth, and out to the right.</summary>
-        private static EnemyTemplate Arc() {
+        /// <summary>
+        /// A star on a hinge, swinging in from the left beyond the play area, low over the Earth, and out to the right. Its
+        /// centre passes 1.6 from the Earth's at home, where the radii make 1.8, but 1.9 or more from an Earth weaved 2.4 aside.
+        /// </summary>
+        public static EnemyTemplate Arc() {
             return Scene.Value<EnemyTemplate>("enemyType", EnemyType.ARC_STAR, "enemyClass", EnemyClass.ANCHORED,
-                "position", new Vector2(-8f, -1.86f), "anchor", new Vector2(0f, 12f), "connectedAnchor", new Vector2(0f, 12f),
+                "position", new Vector2(-ArcRadius, ArcAnchor.y), "anchor", ArcAnchor, "connectedAnchor", ArcAnchor,
                 "speed", 1f, "delayTime", WaitTime.ZERO);
         }
 
@@ -253,11 +258,12 @@ namespace LanleVo.Start {
         }
 
         /// <summary>
-        /// A pooled enemy, left inactive: a dynamic body without gravity, a circle collider, its template
+        /// A pooled enemy on the enemies' layer, left inactive: a dynamic body without gravity, a circle collider, its template
         /// (what the orbit's schedule does not set) and, for a falling one, a linear mover left off.
         /// </summary>
         private static GameObject Pooled(string name, string tag, float radius, EnemyTemplate config, out Rigidbody2D body) {
             GameObject go = Scene.Prefab(name, tag);
+            go.layer = Layer.ENEMIES;
             body = go.Body(RigidbodyType2D.Dynamic);
             go.Add<CircleCollider2D>("m_Radius", radius);
             go.Add<EnemyTemplateConfig>("config", config);
@@ -277,7 +283,6 @@ namespace LanleVo.Start {
 
         private static GameObject WingShooter() {
             GameObject go = Pooled("WingShooter", "Enemy", 0.5f, Falling(EnemyType.WING_SHOOTER, 0f, 1.5f), out _);
-            go.layer = Layer.ENEMIES;
             SVGRenderer art = go.Add<SVGRenderer>();
             GameObject shotSpawn = Scene.Make("ShotSpawn", go, 0f, -0.75f);
             go.Add<Damage>("damageAmount", 5f);
@@ -313,6 +318,7 @@ namespace LanleVo.Start {
             EnemyTemplateConfig config = go.Add<EnemyTemplateConfig>("config", Scene.Value<EnemyTemplate>("enemyType", EnemyType.ARC_STAR,
                 "enemyClass", EnemyClass.ANCHORED, "delayTime", WaitTime.ZERO));
             GameObject star = Shown("Star", go, 0f, -1f, Vector2.one * 1.2f, "Enemy");
+            go.layer = star.layer = Layer.ENEMIES;
             Collider2D starCollider = star.Add<CircleCollider2D>("m_Radius", 0.6f);
             star.Add<EnemyHealth>("rootObject", go, "myCollider", starCollider);
             star.Add<Damage>("damageAmount", 5f);
@@ -325,6 +331,7 @@ namespace LanleVo.Start {
 
         private static GameObject MarsShot() {
             GameObject go = Scene.Prefab("MarsShot", "EnemyProjectile");
+            go.layer = Layer.ENEMIES;
             Rigidbody2D body = go.Body(RigidbodyType2D.Dynamic);
             go.Add<CircleCollider2D>("m_Radius", 0.2f);
             go.Add<SpriteRenderer>().size = Vector2.one * 0.4f;
