@@ -71,12 +71,14 @@ namespace LanleVo.Tests {
             AudioSource theme = null;
             FallInMercury(() => (theme = GlobalObject.Instance.GameController.CurrentTrack) != null && theme.time >= 26f, 32f);
             Assert.True(GameObject.Find("DefeatExplosion").activeSelf);
+            AudioSource rings = GameObject.Find("ExplosionRings").GetComponent<AudioSource>();
             Assert.Equal(0f, Bar());
             Host.Run(2.5f);
             Assert.False(Released());
             Assert.True(ShownDefeated());
             Assert.False(theme.isPlaying);
             Assert.Empty(GlobalObject.Instance.EnemyPoolManager.AllActiveEnemies());
+            Assert.True(Host.RunUntil(() => rings.isPlaying, 1.5f));
 
             Assert.True(Host.RunUntil(() => Canvas() != null || GlobalObject.Instance.BossWarning.activeSelf || Stage.IsBossActive, 5f));
             Assert.NotNull(Canvas());

@@ -111,6 +111,16 @@ namespace LanleVo.Tests {
         }
 
         [Fact]
+        public void AnUnknownHarnessIsRefusedWithTheNamesOfThoseThatLoad() {
+            System.ArgumentException refused = Assert.Throws<System.ArgumentException>(() => TestOrbit.Load("NoSuchTest"));
+            foreach (string name in TestOrbit.HARNESSES) {
+                Assert.Contains(name, refused.Message);
+                Play.Fresh();
+                TestOrbit.Load(name);
+            }
+        }
+
+        [Fact]
         public void JugglerTesterDropsSetsOfJugglersUntilTheEarthIsDestroyed() {
             TestOrbit.Load("JugglerTester");
             ObjectPool pool = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.JUGGLER);

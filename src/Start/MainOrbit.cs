@@ -133,7 +133,11 @@ namespace LanleVo.Start {
             GameObject defeatExplosion = Scene.Make("DefeatExplosion", earth);
             defeatExplosion.Add<SpriteRenderer>();
             defeatExplosion.Add<EarthExplosionExpansion>("animator", defeatExplosion.Add<Animator>());
-            defeatExplosion.Add<DisableByTime>("lifeTime", WaitTime.TWO);
+            GameObject rings = Scene.Make("ExplosionRings", defeatExplosion);
+            rings.Add<SpriteRenderer>();
+            rings.Add<EarthExplosionRings>("audio", rings.Sound("EarthExplosion", 1.5f));
+            // Long enough for the rings' sound, which starts 3.4 s after the explosion.
+            defeatExplosion.Add<DisableByTime>("lifeTime", WaitTime.FIVE);
             defeatExplosion.SetActive(false);
             GameObject reviveBloom = Expanding("ReviveBloom", earth, WaitTime.TWO);
             GameObject refill = Scene.Make("HealthRefill", earth);

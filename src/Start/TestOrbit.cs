@@ -18,6 +18,11 @@ namespace LanleVo.Start {
         public static readonly Vector2 REFILL_BUTTON = new Vector2(0f, 7f);
         public static readonly Vector2 REPORT_TARGET = new Vector2(1.5f, 2f);
 
+        /// <summary>The harnesses that Load takes by name.</summary>
+        public static readonly string[] HARNESSES = {
+            "EffectPoolTest", "LinearEnemyPoolTest", "TargetedEnemyPoolTest", "ShotPoolTest", "JugglerTester", "HealthRefillTest", "ReportTest"
+        };
+
         public static void Load(string harness) {
             GameObject scene = new GameObject("Scene");
             scene.SetActive(false);
@@ -57,7 +62,7 @@ namespace LanleVo.Start {
                     harness.Add<ReportTest>("mySpriteRenderer", harness.Add<SpriteRenderer>(), "myCollider", harness.Add<CircleCollider2D>("m_Radius", 0.5f));
                     break;
                 default:
-                    throw new System.ArgumentException("No harness " + name + " in src/Test");
+                    throw new System.ArgumentException("No harness \"" + name + "\" in src/Test; the harnesses: " + string.Join(", ", HARNESSES));
             }
         }
     }
