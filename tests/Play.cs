@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 
 using UnityEngine;
 
@@ -92,17 +93,23 @@ namespace LanleVo.Tests {
             Host.Run(0.3f);
         }
 
-        /// <summary>After a stage is won: strikes the victory shard once it has come down, until the report shows.</summary>
+        /// <summary>The text the screen shows for the named object, or null.</summary>
+        public static string Shown(string name) {
+            Match m = Regex.Match(Host.Screen(), name + @" \([^)]*\)  text ""([^""]*)""");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>After a stage is won: strikes the victory shard once it has come down, until the report shows its figures.</summary>
         public static bool ToTheReport() {
             GameObject shard = null;
-            if (!Host.RunUntil(() => (shard = GameObject.Find("VictoryShard")) != null && shard.transform.position.y < 1.2f, 20f)) {
+            if (!Host.RunUntil(() => (shard = GameObject.Find("VictoryShard")) != null, 20f) || !Host.RunUntil(() => shard.transform.position.y < 1.2f, 5f)) {
                 return false;
             }
             Host.Run(1f);
             for (int i = 0; i < 3; i++) {
                 Strike(new Vector2(-0.5f, 1f));
             }
-            return Host.RunUntil(() => Host.Screen().Contains("totalThrownField ("), 10f);
+            return Host.RunUntil(() => Shown("totalThrownField") != null, 10f);
         }
 
         /// <summary>Strikes the report's button to the next orbit once it shows.</summary>
