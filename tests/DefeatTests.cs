@@ -24,8 +24,8 @@ namespace LanleVo.Tests {
         private static OrbitController Stage { get { return GlobalObject.Instance.OrbitController; } }
 
         /// <summary>A body with the tag, a damage and an enemy health, sent into the Earth's top.</summary>
-        private static GameObject Hit(string tag, float damage) {
-            GameObject hitter = Scene.Make("Hitter", null, 0f, -3.6f, tag);
+        private static GameObject Hit(string tag, float damage, float x = 0f, float y = -3.6f) {
+            GameObject hitter = Scene.Make("Hitter", null, x, y, tag);
             hitter.Body(RigidbodyType2D.Kinematic).velocity = Vector2.down;
             hitter.Add<CircleCollider2D>("m_Radius", 0.3f);
             hitter.Add<Damage>("damageAmount", damage);
@@ -164,6 +164,23 @@ namespace LanleVo.Tests {
             Assert.True(Hit(TagsAndStrings.ELECTRIC_FIST, 10f).activeSelf);
             Assert.Equal(fired, face.FiredTriggers.Count);
             Assert.Equal(0f, Earth.CurrentHealth);
+
+            Assert.True(Host.RunUntil(() => !GlobalObject.Instance.LeftInput.IsHeldAtHome, 20f));
+            Hit(TagsAndStrings.ELECTRIC_FIST, 10f, -1.5f, -2.6f);
+            Assert.False(GlobalObject.Instance.LeftInput.IsHeldAtHome);
+        }
+
+        [Fact]
+        public void ALowEarthFlashesRedAndShowsItsOwnColourWhenShownAgain() {
+            MainOrbit.Load();
+            Host.Frame();
+            SVGRenderer look = GlobalObject.Instance.Earth.GetComponent<SVGRenderer>();
+            Color own = look.color;
+            Hit(TagsAndStrings.ENEMY, 60f);
+            Assert.True(Host.RunUntil(() => look.color != own, 3f));
+            GlobalObject.Instance.Earth.SetActive(false);
+            GlobalObject.Instance.Earth.SetActive(true);
+            Assert.Equal(own, look.color);
         }
     }
 }

@@ -191,10 +191,11 @@ namespace LanleVo.Health {
         }
 
         /// <summary>
-        /// Unlike the overload without a parameter, this always subtracts damage, even when the
-        /// planet is already defeated.
+        /// Like the overload without a parameter, this does nothing once the planet is defeated.
         /// </summary>
         public void Electrocute(float damage) {
+            if (!isAlive) return;
+
             if (!testing) {
                 targetHealth -= damage;
                 StartCoroutine(_UpdateHealthBar());
@@ -305,7 +306,8 @@ namespace LanleVo.Health {
             healthRefillSoundEffect.Play();
 
             // SmoothStep with t 0.05 only narrows the gap a little each step and may never reach
-            // maxHealth exactly, so the 4-second cap is what ends the loop.
+            // maxHealth exactly, so the 4-second cap is what ends the loop, and the bar then snaps
+            // to the target.
             while (currentHealth < maxHealth && duration < REFILL_TIME_LIMIT) {
                 currentHealth = Mathf.SmoothStep(currentHealth, targetHealth, MAX_REFILL_SPEED);
                 RefreshBar();
@@ -315,7 +317,9 @@ namespace LanleVo.Health {
                 // time.
                 duration += Time.fixedDeltaTime;
             }
-            
+
+            currentHealth = targetHealth;
+            RefreshBar();
             healthRefillParticleEffect.Stop();
         }
 

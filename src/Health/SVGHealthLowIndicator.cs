@@ -46,10 +46,12 @@ namespace LanleVo.Health {
         }
 
         /// <summary>
-        /// Ends both the monitor and the flashing loop so neither keeps running while pooled.
+        /// Ends both the monitor and the flashing loop so neither keeps running while pooled, and
+        /// takes back a flash they may have left on.
         /// </summary>
         private void OnDisable() {
             StopAllCoroutines();
+            if (indicatorStarted) svgRenderer.color = originColor;
         }
 
         #endregion
