@@ -77,6 +77,8 @@ namespace LanleVo {
 
 				yield return CoroutineWait.FIVE;
 				coachMarkCanvas.SetActive( false );
+			} else {
+				LoadMainMenu();
 			}
 
 			mainMenu.BringElementsToFront();

@@ -76,6 +76,8 @@ namespace LanleVo
                 // the positional threshold.
                 earthBody.MovePosition(Vector2.SmoothDamp(earthBody.position, homePosition, ref velocityV2, RETURN_SMOOTH_TIME, Mathf.Infinity, Time.deltaTime));
                 yield return CoroutineWait.FIXED_UPDATE;
+                // Release hands control back while this runs elsewhere, so it ends without holding.
+                if (isControllable) yield break;
                 if ((earthBody.position - homePosition).sqrMagnitude <= CommonFigures.POSITIONAL_THRESHOLD_SQUARED)
                 {
                     reachedHome = true;
@@ -96,6 +98,7 @@ namespace LanleVo
                 // Teleports home each physics step instead of smoothing, for an instant reset.
                 earthBody.MovePosition(homePosition);
                 yield return CoroutineWait.FIXED_UPDATE;
+                if (isControllable) yield break;
                 if ((earthBody.position - homePosition).sqrMagnitude <= CommonFigures.POSITIONAL_THRESHOLD_SQUARED)
                 {
                     reachedHome = true;
@@ -116,7 +119,8 @@ namespace LanleVo
 
         public void Release()
         {
-            // several preventive measures
+            // several preventive measures; the holds run on the ApplicationManager, so it is
+            // isControllable set here that ends a running one
             StopCoroutine(_ReturnHomeAndHold());
             StopCoroutine(_ImmediateResetAndHold());
             isControllable = true;
