@@ -132,6 +132,19 @@ namespace LanleVo.Tests {
         }
 
         [Fact]
+        public void NoFlipBeforeTheFirstPageShowsSoOnePageIsShownAtATime() {
+            Game.currentGame = new Game();
+            OrbitSelectController controller = Stage(Menus.OrbitSelect).GetComponent<OrbitSelectController>();
+            Host.Run(1.2f);
+            controller.FlipForward();
+            Host.Run(4f);
+            Assert.Equal(new[] { "Mercury" }, Centred());
+            controller.FlipForward();
+            Host.Run(4f);
+            Assert.Equal(new[] { "VenusLocked" }, Centred());
+        }
+
+        [Fact]
         public void OnlyAFistWorksTheMenus() {
             Game.currentGame = new Game();
             Stage(Menus.OrbitSelect);
@@ -190,6 +203,12 @@ namespace LanleVo.Tests {
                 }
             }
             return null;
+        }
+
+        /// <summary>The names of the pages shown in the middle of the screen.</summary>
+        private static string[] Centred() {
+            return System.Array.ConvertAll(System.Array.FindAll(Object.FindObjectsOfType<OrbitSelectItem>(),
+                item => Vector2.Distance(item.transform.GetChild(0).position, new Vector2(0f, 0.5f)) < 0.5f), item => item.transform.GetChild(0).name);
         }
 
         private static Game Saved() {

@@ -105,7 +105,9 @@ namespace LanleVo.Menu
                 yield return CoroutineWait.FIXED_UPDATE;
             }
 
-            // Snaps to a full turn so the next show starts from a known angle.
+            // A show begun meanwhile has taken over the turn; otherwise this snaps to a full turn
+            // so the next show starts from a known angle.
+            if (isOnDisplay) yield break;
             transform.localRotation = Quaternion.AngleAxis(CommonFigures.THREE_SIXTY, direction);
             hasReachedOriginalAngle = true;
             hasReachedDisplayAngle = false;

@@ -32,7 +32,8 @@ namespace LanleVo.Menu
 
         void OnEnable()
         {
-            lastFlipTime = 0.0f;
+            // No flip until the first page is shown, so the two cannot both come up.
+            lastFlipTime = Mathf.Infinity;
             // The page list is rebuilt on each enable so newly unlocked orbits show.
             availableOrbits = ConfigureOrbitSelect();
             StartCoroutine(_FlipFirstOrbit());
@@ -85,6 +86,7 @@ namespace LanleVo.Menu
                 // Waits 1.5 s before showing the first page.
                 yield return CoroutineWait.ONE_500;
                 StartCoroutine(availableOrbits[0]._ShowItem(Vector3.forward));
+                lastFlipTime = 0.0f;
             }
         }
 
@@ -92,8 +94,8 @@ namespace LanleVo.Menu
 
         public void FlipForward()
         {
-            // lastFlipTime starts at 0, so the first flip is allowed only one second after
-            // startup.
+            // lastFlipTime is 0 once the first page shows, so the first flip is then allowed at once
+            // (one second after startup at the earliest).
             if (Time.time - lastFlipTime >= flipBufferTime)
             {
                 lastFlipTime = Time.time;
