@@ -88,10 +88,10 @@ namespace LanleVo
                 // The left share is a percentage of the combined distance, for example 3 of 4
                 // units gives 75.
                 leftUsage = (leftMetrics.TotalDistanceTraveled / overallDistance) * 100;
-                // The right share is taken from the floored left share so the two add up to 100;
-                // for example a left of 62.7 gives a right of 38, while the left still shows as
-                // 63.
-                rightUsage = 100 - Mathf.Floor(leftUsage);
+                // The right share is taken from the left share rounded as it shows, so the two
+                // shown add up to 100; for example a left of 62.7 shows as 63 and gives a right
+                // of 37.
+                rightUsage = 100 - Mathf.Floor(leftUsage + 0.5f);
             }
 
             // PopulateData on Text Fields

@@ -13,9 +13,9 @@ namespace LanleVo.Menu
         {
             // Progress is saved before any menu choice, even if the collision is not from a fist.
             SaveLoad.Save();
-            // The other buttons are disabled before loading so a second hit cannot start another
-            // orbit load.
-            mainMenu.DisableOtherButtons(buttonId);
+            // The other buttons are disabled before a fist's hit loads an orbit, so a second hit
+            // cannot start another orbit load.
+            if (collision.gameObject.CompareTag(TagsAndStrings.PLAYER_FIST)) mainMenu.DisableOtherButtons(buttonId);
             base.OnCollisionEnter2D(collision);
         }
     }

@@ -62,10 +62,11 @@ namespace LanleVo.Menu
 
         private void OnCollisionExit2D(Collision2D collision)
         {
-            // The count drops on exit, for any collider, so the hit counts once the contact has
-            // ended.
+            // The count drops on a fist's exit, so the hit counts once the contact has ended; the
+            // shard collapses once, on the last hit.
+            if (!collision.gameObject.CompareTag(TagsAndStrings.PLAYER_FIST)) return;
             hitsRemaining--;
-            if (hitsRemaining <= 0)
+            if (hitsRemaining == 0)
             {
                 victoryShard.Collapse();
             }

@@ -41,9 +41,10 @@ namespace LanleVo.Progress {
 			if ( File.Exists( GAME_STATE_FILE ) ) {
 				BinaryFormatter bf = new BinaryFormatter();
 				bf.Binder = new GameStateBinder();
-				FileStream file = File.Open( GAME_STATE_FILE, FileMode.Open );
+				using FileStream file = File.Open( GAME_STATE_FILE, FileMode.Open );
 				
-				// A corrupt file or foreign type throws here and leaves currentGame unchanged.
+				// A corrupt file or foreign type throws here and leaves currentGame unchanged; the
+				// file is closed all the same.
 				Game.currentGame = (Game)bf.Deserialize( file );
 				file.Close();
 			} else {

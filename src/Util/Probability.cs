@@ -16,11 +16,11 @@ namespace LanleVo.Util {
     #region Public methods
 
     /// <summary>
-    /// The int overload of Random.Range gives 1 to 99. A chance of 0.25 becomes 25 and wins on
-    /// rolls 1 to 25. A chance of 0 never wins, and 0.99 or more always wins.
+    /// The int overload of Random.Range gives 1 to 100. A chance of 0.25 becomes 25 and wins on
+    /// rolls 1 to 25. A chance of 0 never wins, and 1 or more always wins.
     /// </summary>
     public static bool Roll(float chance) {
-			int randomRoll = Random.Range(1, 100);
+			int randomRoll = Random.Range(1, 101);
 			int ROLL_TO_WIN_CHANCE = (int)Mathf.Round(chance * 100);
 			if (randomRoll <= ROLL_TO_WIN_CHANCE) {
 				return true;
