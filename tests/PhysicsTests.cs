@@ -165,13 +165,11 @@ namespace LanleVo.Tests {
                 GameObject hitter = Scene.Make(fist, null, 0f, -3f, "PlayerFist");
                 hitter.Body(RigidbodyType2D.Kinematic);
                 hitter.Add<CircleCollider2D>();
-                for (int hit = 0; hit < 2; hit++) {
-                    hitter.transform.position = juggler.transform.position + Vector3.down * 0.9f;
-                    Host.Frame();
-                    hitter.transform.position = new Vector3(0f, -3f, 0f);
-                    Host.Frame();
-                }
+                hitter.transform.position = juggler.transform.position + Vector3.down * 0.9f;
+                Host.Frame();
                 Assert.False(juggler.activeSelf);
+                hitter.transform.position = new Vector3(0f, -3f, 0f);
+                Host.Frame();
                 Object.Destroy(hitter);
             }
         }

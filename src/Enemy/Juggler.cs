@@ -117,16 +117,16 @@ namespace LanleVo.Enemy
 				currentPunchSide = GetPunchSide(collision);
 
 				//Juggler has been hit enough times to be destroyed.
-				if(hitCount == hitsToDestroy)
+				if(hitCount >= hitsToDestroy)
 				{
 					health.DestroyJuggler(collision);
 				}
 				else
 				{
-					//Update the color.
-					if (hitCount < colorList.Length)
+					//Update the color to the one for this hit; the first colour is shown from enable.
+					if (hitCount + 1 < colorList.Length)
 					{
-						svgRenderer.color = colorList[hitCount];
+						svgRenderer.color = colorList[hitCount + 1];
 					}
 
 					// Stops the fall or an earlier juggle so two coroutines never push the body at
@@ -253,9 +253,9 @@ namespace LanleVo.Enemy
 
 		public void MakeOneHitKill() 
 		{
-			// The next completed hit makes hitCount equal hitsToDestroy, so the contact after that
-			// destroys it.
-			hitCount = hitsToDestroy - 1;
+			// The next contact destroys it; a contact still open when this is called only raises
+			// hitCount past hitsToDestroy on its exit.
+			hitCount = hitsToDestroy;
 		}
 
 
