@@ -95,8 +95,9 @@ namespace LanleVo.Enemy
 		{ 
 			while (true)
 			{
-				// Refills one juggler per half-second whenever one has reported its removal.
-				if (sessionJugglers.Count < numberOfJugglers)
+				// Refills one juggler per half-second whenever one has reported its removal, while
+				// the planet is alive.
+				if (GlobalObject.Instance.EarthHealth.IsAlive && sessionJugglers.Count < numberOfJugglers)
 				{
 					EmitJuggler();
 				}
