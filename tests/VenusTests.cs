@@ -52,6 +52,15 @@ namespace LanleVo.Tests {
             Host.Run(0.5f);
             Assert.True(planet.FiredTriggers.Count(t => t == "isElectrocuted") > electrocuted);
             Assert.True(GlobalObject.Instance.EarthHealth.CurrentHealth < earth);
+
+            // The first session, taken from its pool again while its last shooter serves a later session, spawns its own.
+            Assert.True(Host.RunUntil(() => !Active(EnemyType.STATION_SHOOTER_SESSION_1).Any() && shooter.activeSelf, 10f));
+            int shooters = Active(EnemyType.STATION_SHOOTER).Length;
+            GameObject session = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.STATION_SHOOTER_SESSION_1).GetPooledObject();
+            var enable = new System.Threading.Thread(() => session.SetActive(true)) { IsBackground = true };
+            enable.Start();
+            Assert.True(enable.Join(5000), "the session spins on its last shooter");
+            Assert.Equal(shooters + 1, Active(EnemyType.STATION_SHOOTER).Length);
         }
 
         [Fact]

@@ -54,6 +54,9 @@ namespace LanleVo.Enemy {
 
         private void OnEnable() {
             sessionActive = true;
+            // A pooled session is re-enabled rather than recreated; it spawns its own shooter, not
+            // waiting on the one it spawned last, which may still be out or serve another session.
+            shooterInstance = null;
             // With no template assigned, duration, fire rate, shot speed and damage keep whatever
             // values they already hold.
             if (template != null) {
@@ -73,6 +76,11 @@ namespace LanleVo.Enemy {
                     SideUtil.Side shooterSide = SideUtil.RandomSide();              
 
                     shooterInstance = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.STATION_SHOOTER).GetPooledObject();
+                    // An exhausted pool returns null; the session tries again on the next frame.
+                    if (shooterInstance == null) {
+                        yield return null;
+                        continue;
+                    }
 
                     EnemyTemplate shooterTemplate = shooterInstance.GetComponent<EnemyTemplateConfig>().Config;
                     // The pooled object's own z is kept so the shooter stays on its depth layer;
@@ -98,6 +106,11 @@ namespace LanleVo.Enemy {
 
                         GameObject deflectInstance = GlobalObject.Instance.EnemyPoolManager
                             .GetPoolFor(EnemyType.DECOY_ELECTRIC_METEOR).GetPooledObject();
+                        // An exhausted pool returns null; this meteor is skipped and the cadence kept.
+                        if (deflectInstance == null) {
+                            yield return deflectWait;
+                            continue;
+                        }
 
                         EnemyTemplate deflectTemplate = deflectInstance.GetComponent<EnemyTemplateConfig>().Config;
                         deflectTemplate.Position = RandomDeflectSpawnPosition(deflectSide);
@@ -187,9 +200,8 @@ namespace LanleVo.Enemy {
         }
 
         public override void EndSession() {
-            // Dereferences shooterInstance with no null check, so this expects at least one
-            // shooter to have been spawned before the session ends.
-            if (shooterInstance.activeInHierarchy) {
+            // No shooter may have been spawned yet when the shooter pool was exhausted.
+            if (shooterInstance != null && shooterInstance.activeInHierarchy) {
                 shooterInstance.GetComponentInChildren<EnemyHealth>().DieWithPostEffect();
             }
             sessionActive = false;
