@@ -6,6 +6,7 @@ using LanleVo.Health;
 using LanleVo.Progress;
 using LanleVo.Projectile;
 using LanleVo.Start;
+using LanleVo.Util;
 
 namespace LanleVo.Tests {
 
@@ -60,6 +61,21 @@ namespace LanleVo.Tests {
             Assert.True(Host.RunUntil(() => Host.Screen().Contains("sound AsteroidBeltRoar"), 8f));
             Assert.True(Host.RunUntil(() => !ring.activeInHierarchy, 10f));
             Assert.True(GlobalObject.Instance.EarthHealth.IsAlive);
+        }
+
+        [Fact]
+        public void AMeteorWaveStoppedByItsFormationBeforeItsEndIsNoLongerTracked() {
+            Play.Save(GameState.MARS_COMPLETED);
+            Play.Start();
+            // A wave that outlasts its formation, so the end of the formation stops it.
+            Scene.Prefabs.transform.Find("AsteroidBeltOrbit").GetComponent<AsteroidBeltOrbitController>().Set("meteorSessionConfig", Scene.Value<EnemyTemplate>(
+                "enemyType", EnemyType.METEOR_SESSION, "enemyClass", EnemyClass.SESSION, "duration", 60f, "damage", 1f, "emitRate1", new WaitTime[0], "emitRate2", new WaitTime[0]));
+            Play.Choose(Orbit.AsteroidBeltOrbit);
+            GameObject session = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.METEOR_SESSION).GetPooledObject();
+            Assert.True(Host.RunUntil(() => session.activeSelf, 12f));
+            Assert.True(Host.RunUntil(() => !session.activeSelf, 25f));
+            Assert.True(GlobalObject.Instance.EarthHealth.IsAlive);
+            Assert.DoesNotContain(session, GlobalObject.Instance.ActiveOrbitEnemies);
         }
 
         [Fact]

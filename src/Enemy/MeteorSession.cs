@@ -82,12 +82,12 @@ namespace LanleVo.Enemy {
                 yield return CoroutineWait.WaitFor(emitRateRange[Random.Range(0, emitRateRange.Length)]);
             }
 
-            GlobalObject.Instance.ActiveOrbitEnemies.Remove(this.gameObject);
-
             EndSession();
         }
 
         public override void EndSession() {
+            // Removed here, not in the wave's coroutine, which an outside call stops first.
+            GlobalObject.Instance.ActiveOrbitEnemies.Remove(this.gameObject);
             StopCoroutine(emitRoutine);
             sessionActive = false;
             gameObject.SetActive(false);
