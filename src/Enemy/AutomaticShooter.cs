@@ -54,7 +54,7 @@ namespace LanleVo.Enemy
         yield return CoroutineWait.WaitFor(startDelay);
       }
 
-      // StopShooting only clears the flag, so one more wait finishes before the loop exits.
+      // StopShooting stops this loop, so a StartShooting soon after never leaves two running.
       while (isShooting)
       {
         // Spawn shot particle effect
@@ -121,6 +121,7 @@ namespace LanleVo.Enemy
 
     public void StopShooting()
     {
+      StopAllCoroutines();
       isShooting = false;
     }
 
