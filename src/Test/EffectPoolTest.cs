@@ -38,11 +38,11 @@ namespace LanleVo.Test
             }
         }
 
-        private Vector2 RandomPosition(float z)
+        private Vector3 RandomPosition(float z)
         {
             Vector2 v = instantiatePositions[Random.Range(0, instantiatePositions.Length)];
 
-            // The z is dropped on return, since the method returns a Vector2.
+            // The effect keeps its own depth; only x and y come from the preset.
             return new Vector3(v.x, v.y, z);
         }
 

@@ -62,7 +62,7 @@ namespace LanleVo.Test {
       }
     }
 
-    private Vector2 RandomPosition(float z) {
+    private Vector3 RandomPosition(float z) {
       // The integer Random.Range excludes its upper bound, so every index is reachable. An empty
       // array makes this throw.
       Vector2 position = instantiatePositions[Random.Range(0, instantiatePositions.Length)];
