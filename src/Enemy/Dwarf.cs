@@ -53,6 +53,8 @@ namespace LanleVo.Enemy {
 
         private float zIndex;
 
+        private float yAttackStart;
+
         private bool oscillationStarted;
         private bool inAttackPosition;
 
@@ -61,6 +63,8 @@ namespace LanleVo.Enemy {
         void Awake() {
             // Captured once so every reuse from the pool keeps the original depth.
             zIndex = transform.position.z;
+            // The attack height is kept the same way, since each descent moves it to where it stops.
+            yAttackStart = yAttackPosition;
         }
 
         void OnEnable() {
@@ -78,6 +82,7 @@ namespace LanleVo.Enemy {
             xStart = body.position.x;
             inAttackPosition = false;
             oscillationStarted = false;
+            yAttackPosition = yAttackStart;
 
             StartCoroutine(_MoveToAttackPosition());
 
@@ -85,14 +90,11 @@ namespace LanleVo.Enemy {
         }
         
         /// <summary>
-        /// Start also starts a descent, so on the first activation two descent coroutines run
-        /// together until inAttackPosition is set.
+        /// The descent is started by OnEnable alone, which also runs on the first activation.
         /// </summary>
         void Start() {
 
             xStart = body.position.x;
-
-            StartCoroutine(_MoveToAttackPosition());
 
         }
 
@@ -119,14 +121,17 @@ namespace LanleVo.Enemy {
             }
 
             shooter.StartShooting();
-            StartOscillate();
+            // A fist hit during the descent has already started the oscillation.
+            if(!oscillationStarted) {
+                StartOscillate();
+            }
             StartCoroutine(_DieAtEndOfLife());
         }
 
         void StartOscillate() {
             
             // The sine and cosine offsets both start the motion at x equal to zero, moving in
-            // opposite directions.
+            // opposite directions: left for sine, right for cosine.
             startOscDir = DirectionUtil.RandomSide();
 
             switch(startOscDir) {
@@ -162,9 +167,9 @@ namespace LanleVo.Enemy {
                         
 
                     case OscillationFunction.Cosine:
-                        // Since cos(PI/2) is 0, x also starts at 0, but then goes toward negative
-                        // values the other way; the amplitude is still scalar.
-                        Vector2 _cosPos = new Vector2(Mathf.Cos((Time.time * oscillateSpeed) + ((Mathf.PI/2) - (startTime * oscillateSpeed))) * scalar, yAttackPosition);
+                        // Since cos(3*PI/2) is 0, x also starts at 0, but then goes toward positive
+                        // values, the other way; the amplitude is still scalar.
+                        Vector2 _cosPos = new Vector2(Mathf.Cos((Time.time * oscillateSpeed) + ((3 * Mathf.PI/2) - (startTime * oscillateSpeed))) * scalar, yAttackPosition);
                         body.MovePosition(_cosPos);
 
                         springJoint.connectedAnchor = _cosPos;
@@ -182,7 +187,7 @@ namespace LanleVo.Enemy {
             if(!oscillationStarted && collision.gameObject.CompareTag(TagsAndStrings.PLAYER_FIST)) {
                 inAttackPosition = true; // In case collider kicks in before it is set to true
                 // StopCoroutine with a new iterator does not stop the running one; the loop ends
-                // only because inAttackPosition is now true.
+                // only because inAttackPosition is now true, and then starts no second oscillation.
                 StopCoroutine(_MoveToAttackPosition());
                 StartOscillate();
             }
