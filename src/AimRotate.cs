@@ -11,10 +11,9 @@ namespace LanleVo
     public class AimRotate : MonoBehaviour
     {
         /// <summary>
-        /// This field is static, so every AimRotate instance and both coroutines share one
-        /// SmoothDamp velocity.
+        /// Each AimRotate keeps its own SmoothDamp velocity, which its two coroutines share.
         /// </summary>
-        protected static float velocityFloat = 0;
+        protected float velocityFloat = 0;
 
         [SerializeField()]
         protected Direction forwardDirection = Direction.DOWN;

@@ -64,8 +64,8 @@ namespace LanleVo
       // toward it forever.
       while ((body.position - targetPosition).sqrMagnitude > CommonFigures.POSITIONAL_THRESHOLD_SQUARED)
       {
-        // Retrieve updated position
-        Vector2 targetPos = Vector2.SmoothDamp(springJoint.connectedAnchor, targetPosition, ref v2Velocity, movementSmoothTime, float.PositiveInfinity, Time.deltaTime);
+        // Retrieve updated position, from the spring's anchor where there is a spring
+        Vector2 targetPos = Vector2.SmoothDamp(hasSpringJoint ? springJoint.connectedAnchor : body.position, targetPosition, ref v2Velocity, movementSmoothTime, float.PositiveInfinity, Time.deltaTime);
         if (hasSpringJoint)
         {
           springJoint.connectedAnchor = targetPos;

@@ -130,6 +130,30 @@ namespace LanleVo.Tests {
         }
 
         [Fact]
+        public void MirroredAimersTurnMirroredAndAPositionerWithoutASpringStillMovesItsBody() {
+            MainOrbit.Load();
+            GameObject root = Root();
+            Rigidbody2D[] aimers = new Rigidbody2D[2];
+            for (int i = 0; i < 2; i++) {
+                GameObject aimer = Scene.Make("Aimer", root, i == 0 ? -3f : 3f, 3f);
+                aimers[i] = aimer.Body(RigidbodyType2D.Kinematic);
+                aimer.Add<AimRotate>("isContinuallyTracking", true, "myBody", aimers[i]);
+            }
+            GameObject mover = Scene.Make("Mover", root, -2f, 4f);
+            Rigidbody2D body = mover.Body(RigidbodyType2D.Kinematic);
+            EnemyPositioner positioner = mover.Add<EnemyPositioner>("positions", new[] { new Vector2(-2f, 4f), new Vector2(2f, 4f) },
+                "movementSmoothTime", 0.2f, "body", body);
+            root.SetActive(true);
+
+            positioner.MoveToRandomPosition();
+            Host.Run(0.2f);
+            Assert.True(aimers[0].rotation < -10f, "turned to " + aimers[0].rotation);
+            Assert.Equal(-aimers[0].rotation, aimers[1].rotation, 3);
+            Assert.True(Host.RunUntil(() => !positioner.IsMoving, 3f));
+            Assert.True((body.position - new Vector2(2f, 4f)).magnitude < 0.1f, "mover at " + body.position);
+        }
+
+        [Fact]
         public void AnEnemyThatLeavesTheBoundaryGoesBackToItsPool() {
             GameObject root = Root();
             GameObject boundary = Scene.Make("Boundary", root, 0f, 0f, "Boundary");
