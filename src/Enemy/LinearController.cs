@@ -26,9 +26,7 @@ namespace LanleVo.Enemy
 
         void Start()
         {
-            // OnEnable also starts _Move, so on first activation two moves run; each only sets the
-            // same velocity.
-            StartCoroutine(_Move());
+            // _Move is started by OnEnable alone, which also runs on the first activation.
         }
 
         // Applies template values when spawned

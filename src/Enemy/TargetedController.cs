@@ -54,9 +54,8 @@ namespace LanleVo.Enemy
 
         void Start()
         {
-            // Starts the turn coroutine; OnEnable also starts one, so on the first activation two
-            // _Rotate coroutines run and share velocityFloat.
-            StartCoroutine(_Rotate());
+            // The turn coroutine is started by OnEnable alone, which also runs on the first
+            // activation, so one _Rotate uses velocityFloat.
         }
 
         void OnEnable()
