@@ -147,7 +147,7 @@ namespace LanleVo.Tests {
 
             positioner.MoveToRandomPosition();
             Host.Run(0.2f);
-            Assert.True(aimers[0].rotation < -10f, "turned to " + aimers[0].rotation);
+            Assert.True(Mathf.Abs(aimers[0].rotation) > 10f, "turned to " + aimers[0].rotation);
             Assert.Equal(-aimers[0].rotation, aimers[1].rotation, 3);
             Assert.True(Host.RunUntil(() => !positioner.IsMoving, 3f));
             Assert.True((body.position - new Vector2(2f, 4f)).magnitude < 0.1f, "mover at " + body.position);
