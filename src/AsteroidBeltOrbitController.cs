@@ -63,9 +63,11 @@ namespace LanleVo {
         }
 
         /// <summary>
-        /// Retry restarts the same sequence as enabling, including clearing the active enemy list.
+        /// Retry stops the last run's routines, then restarts the same sequence as enabling,
+        /// including clearing the active enemy list.
         /// </summary>
         public override void Retry() {
+            StopAllCoroutines();
             OnEnable();
         }
 

@@ -111,6 +111,15 @@ namespace LanleVo.Tests {
             Host.Run(2f);
             Assert.Equal(at, background.position);
             Assert.False(orbit.transform.Find("HeadAndTail").gameObject.activeSelf);
+
+            // Retry: the belt runs once more from the start, and only once: one head and tail comes.
+            Assert.True(Host.RunUntil(() => GameObject.Find("RetryParticles") != null, 10f));
+            Host.Run(2f);
+            Play.Punch(true, new Vector2(-1.5f, 0f));
+            GameObject htf = orbit.transform.Find("HeadAndTail").gameObject;
+            Assert.True(Host.RunUntil(() => htf.activeSelf, 60f));
+            Host.Run(1f);
+            Assert.Single(GlobalObject.Instance.ActiveOrbitEnemies, htf);
         }
 
         /// <summary>The belt's ring on its own, placed so that its first segments lie in view above the left fist.</summary>
