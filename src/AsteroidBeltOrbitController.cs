@@ -204,6 +204,7 @@ namespace LanleVo {
             // End time is measured from now on the track; e.g. track at 40 s with duration 8 ends
             // at 48 s.
             float formationEnd = orbitTheme.time + formationConfig.Duration;
+            IEnumerator ownRoutine = formationRoutine;
 
             yield return new WaitForSyncWithTrack(orbitTheme, formationEnd);
 
@@ -212,10 +213,9 @@ namespace LanleVo {
 
             HandleStopSpecialFormations(formationConfig);
 
-            // Stops whichever formation is current, which may be a later one if this timer
-            // outlived its own formation.
-            if (formationRoutine != null) {
-                StopCoroutine(formationRoutine);
+            // Stops only its own formation's routine, never a later one that started since.
+            if (ownRoutine != null) {
+                StopCoroutine(ownRoutine);
             }
         }
 
@@ -284,10 +284,10 @@ namespace LanleVo {
                     htfTheme.volume = htfThemeVolume;
                     htfTheme.Play();
                     GlobalObject.Instance.GameController.RegisterTrack(htfTheme);
+                } else {
+                    yield break;
                 }
 
-                // Runs even if Earth fell after the first check; then the theme is not started but
-                // the wait still runs on it.
                 yield return new WaitForSyncWithTrack(htfTheme, htfEntryTime);
 
                 htfObject.SetActive(true);
@@ -325,6 +325,8 @@ namespace LanleVo {
                     wyrmTheme.Play();
                     wyrmTheme.time = WYRM_THEME_START;
                     GlobalObject.Instance.GameController.RegisterTrack(wyrmTheme);
+                } else {
+                    yield break;
                 }
 
                 yield return new WaitForSyncWithTrack(wyrmTheme, wyrmEntryTime);
