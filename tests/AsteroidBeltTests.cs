@@ -171,6 +171,24 @@ namespace LanleVo.Tests {
         }
 
         [Fact]
+        public void TheRingTurnsUpToItsFormationAndTheTailStopsMidSwing() {
+            GameObject ring = Ring();
+            AsteroidBelt belt = ring.GetComponent<AsteroidBelt>();
+            Rigidbody2D body = ring.GetComponent<Rigidbody2D>();
+            belt.StartCoroutine(belt._MoveAndRotateToFormationPosition(Scene.Value<AsteroidBeltFormation>("position", body.position,
+                "moveSmoothTime", 1f, "rotation", 20f, "rotationThreshold", 20.5f, "rotationSmoothTime", 1f)));
+            Assert.True(Host.RunUntil(() => Mathf.Abs(body.rotation - 20f) < 0.6f, 8f), "ring at " + body.rotation);
+
+            // Stopped mid-swing, the tail turns back to where the ring laid it (120 degrees round, facing 30) and stays.
+            AsteroidBeltTail tail = ring.transform.Find("AsteroidBeltTail").GetComponent<AsteroidBeltTail>();
+            tail.StartAttack();
+            Host.Run(0.3f);
+            tail.StopAttack();
+            Host.Run(3f);
+            Assert.InRange(tail.transform.localRotation.eulerAngles.z, 29f, 31f);
+        }
+
+        [Fact]
         public void AShockingSegmentElectrocutesTheFistAndTakesNoDamageUntilItIsIdle() {
             GameObject ring = Ring();
             AsteroidBeltShockSegment shock = ring.transform.Find("ShockSegment3").GetComponent<AsteroidBeltShockSegment>();

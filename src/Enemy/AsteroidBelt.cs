@@ -148,9 +148,10 @@ namespace LanleVo.Enemy {
 
         // Rotate asteroid belt to the pose of the given formation.
         private IEnumerator _RotateToFormationPosition(AsteroidBeltFormation config) {
-            // Ends once the rotation is at or below RotationThreshold, so that value alone decides
-            // when isInRotation is set.
-            while (body.rotation > config.RotationThreshold) {
+            // Ends once the rotation is as near the target as RotationThreshold is, from either
+            // side, so the ring turns up or down to its formation.
+            while (Mathf.Abs(Mathf.DeltaAngle(body.rotation, config.Rotation)) >
+                    Mathf.Abs(config.RotationThreshold - config.Rotation)) {
                 body.MoveRotation(Mathf.SmoothDampAngle(body.rotation,
                     config.Rotation,
                     ref floatVelocity, config.RotationSmoothTime));

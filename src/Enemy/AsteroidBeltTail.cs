@@ -23,6 +23,7 @@ namespace LanleVo.Enemy {
         private ObjectPool electricMeteorPool;
         private ObjectPool electricSpawnPool;
         private Coroutine attackRoutine;
+        private Coroutine fireRoutine;
         private readonly float ROTATIONAL_THRESHOLD = 0.25f;
         private float homeLocalRotation;
         private static Vector2 LEFT_TARGET = EarthTarget.NEG_1_50;
@@ -52,6 +53,10 @@ namespace LanleVo.Enemy {
             if (attackRoutine != null) {
                 StopCoroutine(attackRoutine);
             }
+            // The swing and burst run as their own routine, so they are stopped too.
+            if (fireRoutine != null) {
+                StopCoroutine(fireRoutine);
+            }
             // The return-home swing always runs, even if no attack was ever started.
             StartCoroutine(_ReturnToHomeRotation());
         }
@@ -69,9 +74,9 @@ namespace LanleVo.Enemy {
             // firstTarget fires next. The random roll alone decides the side.
             for (int i = 1; ; i++) {
                 if (i % 2 == 0) {
-                    yield return StartCoroutine(_RotateAndFire(firstTarget));
+                    yield return fireRoutine = StartCoroutine(_RotateAndFire(firstTarget));
                 } else {
-                    yield return StartCoroutine(_RotateAndFire(secondTarget));
+                    yield return fireRoutine = StartCoroutine(_RotateAndFire(secondTarget));
                 }
                 yield return CoroutineWait.WaitFor(flipTime);
             }
