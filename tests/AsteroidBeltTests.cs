@@ -163,8 +163,13 @@ namespace LanleVo.Tests {
             Assert.False(deflected.activeSelf);
             Assert.True(health.IsAlive);
 
+            // Two of the three hits' worth of health are gone, so one hit is left.
             Object.Destroy(Hit(segment, "PlayerFist", 5f));
             Assert.Equal(10f, health.CurrentHealth);
+            Assert.True(health.IsAlive);
+            Object.Destroy(Hit(segment, "PlayerFist", 5f));
+            Assert.True(health.IsAlive);
+            Hit(segment, "Deflected");
             Assert.False(health.IsAlive);
             Assert.Equal(Color.gray, segment.Renderer.color);
             Assert.False(segment.GetComponent<Collider2D>().enabled);

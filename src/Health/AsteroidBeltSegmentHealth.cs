@@ -93,10 +93,10 @@ namespace LanleVo.Health {
             switch (collision.gameObject.tag) {
                 case TagsAndStrings.PLAYER_FIST:
                     base.HandleDamage(collision);
-                    // The hit count drops by the number of whole steps of health already lost. For
-                    // example, with a step of 25 and health at 40 of 100, that is floor(60/25) =
-                    // 2. This is taken off again on every fist hit.
-                    deflectHitsToDestroy -= Mathf.FloorToInt((maxHealth - currentHealth) / deflectStep);
+                    // The hit count is the original less the whole steps of health lost so far. For
+                    // example, with 4 hits, a step of 25 and health at 40 of 100, that is 4 -
+                    // floor(60/25) = 2; a deflected hit's step is among them.
+                    deflectHitsToDestroy = originalDeflectHits - Mathf.FloorToInt((maxHealth - currentHealth) / deflectStep);
                     break;
                 case TagsAndStrings.DEFLECTED:
                     deflectHitsToDestroy--;
@@ -134,9 +134,9 @@ namespace LanleVo.Health {
                     break;
                 case TagsAndStrings.EARTH_BODY:
                     if (postEarthExplosion != EffectType.NONE) {
-                        var explosion = GlobalObject.Instance.GeneralEffectsPoolManager.GetPoolFor(postCelestialCollide).GetPooledObject();
-                        explosion.transform.position = new Vector3(collision.contacts[0].point.x + postCelestialCollideOffset.x,
-                            collision.contacts[0].point.y + postCelestialCollideOffset.y, explosion.transform.position.z);
+                        var explosion = GlobalObject.Instance.GeneralEffectsPoolManager.GetPoolFor(postEarthExplosion).GetPooledObject();
+                        explosion.transform.position = new Vector3(collision.contacts[0].point.x + postEarthExplosionOffset.x,
+                            collision.contacts[0].point.y + postEarthExplosionOffset.y, explosion.transform.position.z);
                         explosion.SetActive(true);
                         
                         alreadyExploded = true;
