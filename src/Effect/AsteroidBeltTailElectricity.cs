@@ -11,9 +11,14 @@ namespace LanleVo.Effect {
         [SerializeField]
         private Transform electricTransform;
 
+        /// <summary>
+        /// Restarts the loops: the enable handler has already started an animation loop, and only
+        /// one may run.
+        /// </summary>
         public void Electrify() {
+            StopAllCoroutines();
             StartCoroutine(_MaintainRotation());
-            StartCoroutine(_AnimateElectricity());
+            OnEnable();
         }
 
         /// <summary>

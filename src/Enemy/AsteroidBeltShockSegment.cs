@@ -61,11 +61,13 @@ namespace LanleVo.Enemy {
         }
 
         /// <summary>
-        /// StopAllCoroutines also halts the rotation routine, so the handle is nulled. The visuals
-        /// are left in whatever state they were in.
+        /// StopAllCoroutines also halts the rotation routine, so the handle is nulled. The electric
+        /// tag and effect are cleared; the colour is left to the caller.
         /// </summary>
         public void StopElectricRoutine() {
             isShocking = false;
+            electricity.gameObject.SetActive(false);
+            segmentCollider.gameObject.tag = TagsAndStrings.TOUGH_ENEMY;
             StopAllCoroutines();
             rotationRoutine = null;
         }
