@@ -1,3 +1,5 @@
+using System.Linq;
+
 using UnityEngine;
 using Xunit;
 
@@ -6,6 +8,7 @@ using LanleVo.Health;
 using LanleVo.Progress;
 using LanleVo.Projectile;
 using LanleVo.Start;
+using LanleVo.Util;
 
 namespace LanleVo.Tests {
 
@@ -70,10 +73,31 @@ namespace LanleVo.Tests {
             Collider2D head = htf.GetComponentInChildren<AsteroidBeltHeadHealth>(true).GetComponent<Collider2D>();
             Assert.True(Host.RunUntil(() => htf.activeSelf && head.enabled, 12f));
 
+            // The head shoots once it faces the point on the Earth that its shot is sent to.
+            Rigidbody2D node = head.transform.parent.GetComponent<Rigidbody2D>();
+            var meteors = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.ELECTRIC_METEOR);
+            Assert.True(Host.RunUntil(() => htf.GetComponent<Animator>().FiredTriggers.Contains("shoot"), 12f));
+            float facing = node.rotation;
+            Vector2 from = node.position;
+            Assert.True(Host.RunUntil(() => meteors.GetActiveObjects().Count > 0, 1f));
+            Vector2 target = meteors.GetActiveObjects()[0].GetComponent<EnemyTemplateConfig>().Config.CustomTarget;
+            Assert.InRange(Mathf.DeltaAngle(facing, Rotate.FindAimAngle(from, target) + 90f), -1f, 1f);
+
             PunchUntil(() => head.transform.position, () => !htf.activeSelf, 30f);
             Assert.False(htf.activeSelf);
             Assert.True(Host.RunUntil(() => wyrm.activeSelf, 8f));
             Assert.True(Host.RunUntil(() => Host.Screen().Contains("WyrmHead ("), 5f));
+
+            // The wyrm's head (its art looks down) mostly faces the way it travels; it lags only as it turns.
+            Rigidbody2D wyrmHead = wyrm.transform.Find("WyrmHead").GetComponent<Rigidbody2D>();
+            int ahead = 0;
+            for (int i = 0; i < 40; i++) {
+                Host.Run(0.1f);
+                Vector2 at = wyrmHead.position;
+                Host.Frame();
+                ahead += Mathf.Abs(Mathf.DeltaAngle(wyrmHead.rotation, Rotate.FindAimAngle(at, wyrmHead.position) + 90f)) < 10f ? 1 : 0;
+            }
+            Assert.InRange(ahead, 20, 40);
 
             AsteroidBeltWyrmHealth tail = wyrm.GetComponentInChildren<AsteroidBeltWyrmHealth>();
             PunchUntil(() => tail.transform.position, () => !tail.IsAlive, 30f);

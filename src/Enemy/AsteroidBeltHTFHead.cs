@@ -97,6 +97,7 @@ namespace LanleVo.Enemy {
             rightTail.SetTrigger(RESET);
             headAnimator.SetTrigger(RESET);
             startTailAttack = false;
+            isTailAttackPaused = false;
             headBaseBase.position = originalHeadBaseBasePos;
         }
 
@@ -211,9 +212,9 @@ namespace LanleVo.Enemy {
                 targetAngle = Rotate.AngleOffset(Direction.DOWN, targetAngle);
                 targetAngle = Rotate.NormalizeAngle(colliderBody.rotation, targetAngle);
                 colliderBody.MoveRotation(Mathf.SmoothDampAngle(colliderBody.rotation, targetAngle, ref velocityFloatAim, aimSmoothTime));
-                // Shoot fires once the angle gap exceeds the threshold, which ends the loop after
+                // Shoot fires once the angle gap is within the threshold, which ends the loop after
                 // one shot.
-                if (Mathf.Abs(colliderBody.rotation - targetAngle) > CommonFigures.ANGLE_THRESHOLD) {
+                if (Mathf.Abs(colliderBody.rotation - targetAngle) <= CommonFigures.ANGLE_THRESHOLD) {
                     Shoot();
                     shotComplete = true;
                 }
