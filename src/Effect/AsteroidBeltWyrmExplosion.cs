@@ -31,6 +31,7 @@ namespace LanleVo.Effect {
         private readonly string RINGS = "rings";
 
         private void OnEnable() {
+            base.OnEnable();
             StartCoroutine(_Explode());
         }
 

@@ -124,7 +124,7 @@ namespace LanleVo.Enemy
     {
       while (true)
       {
-        targetAngle = Rotate.FindAimAngle(headBody.position, desiredVelocity);
+        targetAngle = Rotate.FindAimAngle(headBody.position, headBody.position + desiredVelocity);
         // The angle is shifted by Direction.DOWN, so the sprite's facing is taken to be downward.
         targetAngle = Rotate.AngleOffset(Direction.DOWN, targetAngle);
         targetAngle = Rotate.NormalizeAngle(headBody.rotation, targetAngle);
@@ -163,7 +163,7 @@ namespace LanleVo.Enemy
       Vector2 velocityAdd = velocity.normalized;
       Vector2 pos = Random.insideUnitCircle;
       Vector2 circleOffset = new Vector2(pos.x, pos.y) * CircleRadius;
-      circleOffset = Quaternion.LookRotation(velocity) * circleOffset;
+      circleOffset = Quaternion.Euler(0f, 0f, Rotate.FindAimAngle(Vector2.zero, velocity)) * circleOffset;
 
       Vector2 newWander = velocityAdd + circleOffset;
       return newWander;
