@@ -1,3 +1,5 @@
+using System.Linq;
+
 using UnityEngine;
 using Xunit;
 
@@ -86,10 +88,31 @@ namespace LanleVo.Tests {
             Collider2D head = htf.GetComponentInChildren<AsteroidBeltHeadHealth>(true).GetComponent<Collider2D>();
             Assert.True(Host.RunUntil(() => htf.activeSelf && head.enabled, 12f));
 
+            // The head shoots once it faces the point on the Earth that its shot is sent to.
+            Rigidbody2D node = head.transform.parent.GetComponent<Rigidbody2D>();
+            var meteors = GlobalObject.Instance.EnemyPoolManager.GetPoolFor(EnemyType.ELECTRIC_METEOR);
+            Assert.True(Host.RunUntil(() => htf.GetComponent<Animator>().FiredTriggers.Contains("shoot"), 12f));
+            float facing = node.rotation;
+            Vector2 from = node.position;
+            Assert.True(Host.RunUntil(() => meteors.GetActiveObjects().Count > 0, 1f));
+            Vector2 target = meteors.GetActiveObjects()[0].GetComponent<EnemyTemplateConfig>().Config.CustomTarget;
+            Assert.InRange(Mathf.DeltaAngle(facing, Rotate.FindAimAngle(from, target) + 90f), -1f, 1f);
+
             PunchUntil(() => head.transform.position, () => !htf.activeSelf, 30f);
             Assert.False(htf.activeSelf);
             Assert.True(Host.RunUntil(() => wyrm.activeSelf, 8f));
             Assert.True(Host.RunUntil(() => Host.Screen().Contains("WyrmHead ("), 5f));
+
+            // The wyrm's head (its art looks down) mostly faces the way it travels; it lags only as it turns.
+            Rigidbody2D wyrmHead = wyrm.transform.Find("WyrmHead").GetComponent<Rigidbody2D>();
+            int ahead = 0;
+            for (int i = 0; i < 40; i++) {
+                Host.Run(0.1f);
+                Vector2 at = wyrmHead.position;
+                Host.Frame();
+                ahead += Mathf.Abs(Mathf.DeltaAngle(wyrmHead.rotation, Rotate.FindAimAngle(at, wyrmHead.position) + 90f)) < 10f ? 1 : 0;
+            }
+            Assert.InRange(ahead, 20, 40);
 
             AsteroidBeltWyrmHealth tail = wyrm.GetComponentInChildren<AsteroidBeltWyrmHealth>();
             PunchUntil(() => tail.transform.position, () => !tail.IsAlive, 30f);
@@ -127,6 +150,15 @@ namespace LanleVo.Tests {
             Host.Run(2f);
             Assert.Equal(at, background.position);
             Assert.False(orbit.transform.Find("HeadAndTail").gameObject.activeSelf);
+
+            // Retry: the belt runs once more from the start, and only once: one head and tail comes.
+            Assert.True(Host.RunUntil(() => GameObject.Find("RetryParticles") != null, 10f));
+            Host.Run(2f);
+            Play.Punch(true, new Vector2(-1.5f, 0f));
+            GameObject htf = orbit.transform.Find("HeadAndTail").gameObject;
+            Assert.True(Host.RunUntil(() => htf.activeSelf, 60f));
+            Host.Run(1f);
+            Assert.Single(GlobalObject.Instance.ActiveOrbitEnemies, htf);
         }
 
         /// <summary>The belt's ring on its own, placed so that its first segments lie in view above the left fist.</summary>
@@ -170,11 +202,34 @@ namespace LanleVo.Tests {
             Assert.False(deflected.activeSelf);
             Assert.True(health.IsAlive);
 
+            // Two of the three hits' worth of health are gone, so one hit is left.
             Object.Destroy(Hit(segment, "PlayerFist", 5f));
             Assert.Equal(10f, health.CurrentHealth);
+            Assert.True(health.IsAlive);
+            Object.Destroy(Hit(segment, "PlayerFist", 5f));
+            Assert.True(health.IsAlive);
+            Hit(segment, "Deflected");
             Assert.False(health.IsAlive);
             Assert.Equal(Color.gray, segment.Renderer.color);
             Assert.False(segment.GetComponent<Collider2D>().enabled);
+        }
+
+        [Fact]
+        public void TheRingTurnsUpToItsFormationAndTheTailStopsMidSwing() {
+            GameObject ring = Ring();
+            AsteroidBelt belt = ring.GetComponent<AsteroidBelt>();
+            Rigidbody2D body = ring.GetComponent<Rigidbody2D>();
+            belt.StartCoroutine(belt._MoveAndRotateToFormationPosition(Scene.Value<AsteroidBeltFormation>("position", body.position,
+                "moveSmoothTime", 1f, "rotation", 20f, "rotationThreshold", 20.5f, "rotationSmoothTime", 1f)));
+            Assert.True(Host.RunUntil(() => Mathf.Abs(body.rotation - 20f) < 0.6f, 8f), "ring at " + body.rotation);
+
+            // Stopped mid-swing, the tail turns back to where the ring laid it (120 degrees round, facing 30) and stays.
+            AsteroidBeltTail tail = ring.transform.Find("AsteroidBeltTail").GetComponent<AsteroidBeltTail>();
+            tail.StartAttack();
+            Host.Run(0.3f);
+            tail.StopAttack();
+            Host.Run(3f);
+            Assert.InRange(tail.transform.localRotation.eulerAngles.z, 29f, 31f);
         }
 
         [Fact]
