@@ -406,7 +406,7 @@ namespace LanleVo.Enemy.Mars
                         // NOTE: probability of attacks thins out
                         var attackProbability = 0.75f;
                         var stepDown = 0.25f;
-                        while (attackProbability > 0f)
+                        while (Probability.Roll(attackProbability))
                         {
                             yield return CoroutineWait.ZERO_125;
                             yield return StartCoroutine(AttackWithCombo(RandomCombo())());
