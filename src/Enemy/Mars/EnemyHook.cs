@@ -46,14 +46,13 @@ namespace LanleVo.Enemy.Mars
 
 				//Set var y
 				y = fist.position.y;
-				Vector2 punchStartPos = fist.position;
 				
 				//First few fames of fist going down need a lot more precision to not
 				//hit earth.
 				int adjustFrame = 0;
 				
-				// Vertex is measured from the anchor, while the path is added to the punch start
-				// position.
+				// The path is in world positions: y starts at the fist, and the vertex is measured
+				// from the anchor.
 				Vector2 hookVertex = new Vector2(hookX, hookY) + (Vector2) fistAnchor.position;
 				bool hookDone = false;
 				while (!hookDone && isPunching && timeElapsed <= punchTimeLimit)
@@ -75,7 +74,7 @@ namespace LanleVo.Enemy.Mars
 						adjustFrame++;
 					}
 					
-					targetFistPosition = new Vector2(x, y) + punchStartPos;
+					targetFistPosition = new Vector2(x, y);
 
 					
 					fist.MovePosition(Vector2.SmoothDamp(fist.position, targetFistPosition, ref velocity,
