@@ -77,6 +77,7 @@ namespace LanleVo.Enemy.Venus {
 
         public override void StartMovement() {
             isPaused = false;
+            StopAllCoroutines();
             StartCoroutine(_Move());
         }
 
