@@ -63,6 +63,7 @@ namespace LanleVo.Enemy.Venus {
             this.transform.position = initialPosition;
             this.springJoint.connectedAnchor = initialSpringAnchor;
             inBattlePosition = false;
+            switchMade = false;
             shieldWheel.enabled = true;
             StartCoroutine(_ConductBattle());
         }
