@@ -12,6 +12,7 @@ namespace LanleVo.Enemy.Mars
 
         private bool isHidden;
         private Vector3 initialWorldPosition;
+        private Vector2 initialAnchor;
         private Vector2 preHideLocalPosition;
         private Vector3 velocityV3 = Vector3.zero;
 
@@ -20,12 +21,14 @@ namespace LanleVo.Enemy.Mars
         void Awake()
         {
             initialWorldPosition = transform.position;
+            initialAnchor = soreHingeJoint.anchor;
         }
 
         void OnEnable()
         {
             isHidden = false;
             transform.position = initialWorldPosition;
+            soreHingeJoint.anchor = initialAnchor;
             soreHingeJoint.enabled = true;
             soreCollider.enabled = true;
         }
