@@ -46,6 +46,7 @@ namespace LanleVo.Enemy.Venus {
 
         private float entrySmoothTime = 1f;
         private Vector2 velocityV2 = Vector2.zero;
+        private Vector2 anchorVelocityV2 = Vector2.zero;
 
         private void Awake() {
             base.Awake();
@@ -84,12 +85,11 @@ namespace LanleVo.Enemy.Venus {
                         entrySmoothTime
                     )
                 );
-                // Shares velocityV2 with the body's SmoothDamp, so both steps are driven by one
-                // velocity.
+                // Keeps its own velocity, so the anchor's smoothing does not disturb the body's.
                 springJoint.connectedAnchor = Vector2.SmoothDamp(
                     springJoint.connectedAnchor,
                     initialBattlePosition,
-                    ref velocityV2,
+                    ref anchorVelocityV2,
                     entrySmoothTime
                 );
                 // A 0.25 tolerance, because SmoothDamp only approaches the target and never lands

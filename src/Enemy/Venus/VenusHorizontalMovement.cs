@@ -26,6 +26,7 @@ namespace LanleVo.Enemy.Venus {
         private SideUtil.Side currentDirection;
         private Vector2 targetPosition;                
         private Vector2 velocityV2 = Vector2.zero;
+        private Vector2 anchorVelocityV2 = Vector2.zero;
 
         private void Awake() {
             if (randomizeStart) {
@@ -52,7 +53,7 @@ namespace LanleVo.Enemy.Venus {
                 // leg counts as done.
                 while(!HasReachedPivotPoint()) {
                     body.MovePosition(Vector2.SmoothDamp(body.position, targetPosition, ref velocityV2, movementSmoothTime));
-                    springJoint.connectedAnchor = Vector2.SmoothDamp(springJoint.connectedAnchor, targetPosition, ref velocityV2, movementSmoothTime);
+                    springJoint.connectedAnchor = Vector2.SmoothDamp(springJoint.connectedAnchor, targetPosition, ref anchorVelocityV2, movementSmoothTime);
                     yield return CoroutineWait.FIXED_UPDATE;
                 }
                 if (isContinuous) {

@@ -30,6 +30,7 @@ namespace LanleVo.Enemy.Venus {
         private float x;
 
         private Vector2 velocityV2 = Vector2.zero;
+        private Vector2 anchorVelocityV2 = Vector2.zero;
 
         private void Awake() {
             x = transform.position.x;
@@ -57,7 +58,7 @@ namespace LanleVo.Enemy.Venus {
                 springJoint.connectedAnchor = Vector2.SmoothDamp(
                     springJoint.connectedAnchor,
                     target,
-                    ref velocityV2,
+                    ref anchorVelocityV2,
                     movementSmoothTime
                 );
                 // At the turn x has already stepped past the limit by one step.
