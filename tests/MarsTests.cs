@@ -198,6 +198,42 @@ namespace LanleVo.Tests {
             Assert.False(mars.activeSelf);
         }
 
+        [Fact]
+        public void MarsThinsItsCombosOutAtRandomAndSwingsItsHooksInward() {
+            MainOrbit.Load();
+            Host.Run(1f);
+            Transform orbit = UnityEngine.Object.Instantiate(MarsOrbit.Build(false)).transform;
+            orbit.GetComponents<AudioSource>()[1].Play();
+            GameObject mars = orbit.Find("Mars").gameObject;
+            mars.SetActive(true);
+            Animator face = mars.transform.Find("MarsPlanet").GetComponent<Animator>();
+            Transform anchor = mars.transform.Find("MarsAnchor");
+            EnemyHook[] hooks = mars.GetComponentsInChildren<EnemyHook>();
+            var turns = new System.Collections.Generic.List<int>();
+            int combos = 0, thrown = 0;
+            var started = new float?[2];
+            Vector2 at = anchor.position;
+            for (int frame = 0; frame < 1500; frame++) {
+                Host.Frame();
+                if (combos > 0 && Vector2.Distance(at, anchor.position) > 0.002f) {
+                    turns.Add(combos);
+                    combos = 0;
+                }
+                at = anchor.position;
+                int now = face.FiredTriggers.Count(t => t == "isAttacking");
+                combos += now - thrown;
+                thrown = now;
+                for (int i = 0; i < 2; i++) {
+                    // Each hook swings toward the middle from its fist's home, never outward past where it started.
+                    Transform home = mars.transform.Find("MarsPlanet").Find(hooks[i].name + "Home");
+                    float outward = (hooks[i].transform.position.x - home.position.x) * Mathf.Sign(home.localPosition.x);
+                    started[i] = hooks[i].IsPunching ? started[i] ?? outward : null;
+                    Assert.True(started[i] == null || outward <= started[i] + 0.1f);
+                }
+            }
+            Assert.Contains(turns, n => n < 4);
+        }
+
         /// <summary>From the main menu with Venus beaten, through orbit select, into the Mars orbit.</summary>
         private static GameObject ToMars() {
             Play.Save(GameState.VENUS_COMPLETED);

@@ -4,6 +4,7 @@ using UnityEngine;
 using Xunit;
 
 using LanleVo.Enemy;
+using LanleVo.Enemy.Venus;
 using LanleVo.Health;
 using LanleVo.Progress;
 using LanleVo.Projectile;
@@ -116,6 +117,29 @@ namespace LanleVo.Tests {
             Host.Frames(3);
             Assert.False(deflected.activeSelf);
             Assert.Equal(85f, health.CurrentHealth);
+        }
+
+        [Fact]
+        public void VenusMovesAsOneAfterARestartAndDipsIntoItsSecondPhaseInEachBattle() {
+            MainOrbit.Load();
+            Host.Run(1f);
+            GameObject venus = Object.Instantiate(VenusOrbit.Build(false).transform.Find("Venus").gameObject);
+            venus.SetActive(true);
+            Assert.True(Host.RunUntil(() => Mathf.Abs(venus.transform.position.x) > 1f, 10f));
+            VenusHorizontalMovement horizontal = venus.GetComponent<VenusHorizontalMovement>();
+            horizontal.StopMovement();
+            horizontal.StartMovement();
+            // A single movement drives the body and its spring's anchor, so the two keep together.
+            SpringJoint2D spring = venus.GetComponent<SpringJoint2D>();
+            Assert.False(Host.RunUntil(() => Vector2.Distance(spring.connectedAnchor, venus.GetComponent<Rigidbody2D>().position) > 0.25f, 4f));
+
+            for (int battle = 0; battle < 2; battle++) {
+                Assert.True(Host.RunUntil(() => venus.transform.position.y < 3.75f, 10f));
+                Hit(venus, TagsAndStrings.PLAYER_FIST, 60f);
+                Assert.True(Host.RunUntil(() => venus.transform.position.y < 3f, 10f));
+                venus.SetActive(false);
+                venus.SetActive(true);
+            }
         }
 
         /// <summary>From the main menu into the Venus orbit, with the fists free.</summary>
