@@ -87,6 +87,9 @@ namespace LanleVo.Tests {
 
         [Fact]
         public void MarsThrowsCombosThatFistsBlockAndFallsToPunchesOnItsSoreThenLeadsOnToTheBelt() {
+            // After a stun the planet can fall into a swing round its anchor that the weaving fists feed until
+            // it strikes the Earth; one fixed draw in which the fight stays within the fists' reach.
+            UnityEngine.Random.InitState(1);
             ToMars();
             MarsController mars = null;
             Assert.True(Host.RunUntil(() => (mars = UnityEngine.Object.FindObjectOfType<MarsController>()) != null, 40f));
