@@ -225,8 +225,8 @@ namespace LanleVo {
             orbitController = oc;
         }
 
-        public void RegisterBossWarning( GameObject gc ) {
-            bossWarning = gc;
+        public void RegisterBossWarning( GameObject bw ) {
+            bossWarning = bw;
         }
 
         public void RegisterWarp( GameObject w ) {

@@ -9,10 +9,9 @@ namespace LanleVo {
     public class Meteor : MonoBehaviour {
 
         /// <summary>
-        /// The field name differs from the animator parameter; the string "isDeflected" is what the
-        /// animator uses.
+        /// The animator's bool parameter that marks the meteor as deflected.
         /// </summary>
-        static readonly string isDefeated = "isDeflected";
+        static readonly string isDeflected = "isDeflected";
 
         [SerializeField]
         private ParticleSystem innerTrail;
@@ -49,7 +48,7 @@ namespace LanleVo {
 
         void OnEnable() {
 
-            animator.SetBool(isDefeated, false);
+            animator.SetBool(isDeflected, false);
             innerMainModule.startColor = defaultInnerTrailColor;
             outerMainModule.startColor = defaultOuterTrailColor;
 
@@ -58,9 +57,9 @@ namespace LanleVo {
         void OnCollisionEnter2D(Collision2D collision) {
 
             // The bool guard keeps repeat collisions from reapplying the deflected state.
-            if(animator.gameObject.activeSelf && !animator.GetBool(isDefeated)) {
+            if(animator.gameObject.activeSelf && !animator.GetBool(isDeflected)) {
 
-                animator.SetBool(isDefeated, true);
+                animator.SetBool(isDeflected, true);
                 innerMainModule.startColor = deflectedInnerTrailColor;
                 outerMainModule.startColor = deflectedOuterTrailColor;
             }

@@ -241,11 +241,11 @@ namespace LanleVo
                 }
                 isTransforming = true;
                 TransformGesture gesture = sender as TransformGesture;
-                Vector3 screenPosition = GlobalObject.Instance.MainCamera.ScreenToWorldPoint(gesture.ScreenPosition);
+                Vector3 worldPosition = GlobalObject.Instance.MainCamera.ScreenToWorldPoint(gesture.ScreenPosition);
 
                 // Remember that this is a 2D boundary so X and Y are all that matter
-                float x = Mathf.Clamp(screenPosition.x, boundary.XMin, boundary.XMax);
-                float y = Mathf.Clamp(screenPosition.y, boundary.YMin, boundary.YMax);
+                float x = Mathf.Clamp(worldPosition.x, boundary.XMin, boundary.XMax);
+                float y = Mathf.Clamp(worldPosition.y, boundary.YMin, boundary.YMax);
 
                 touchPosition = new Vector2(x + touchOffsetX, y);
             }

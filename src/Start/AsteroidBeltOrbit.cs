@@ -296,7 +296,7 @@ namespace LanleVo.Start {
         }
 
         private static GameObject ShotPrefab() {
-            GameObject shot = Scene.Prefab("AsteroidBeltShot", "EnemyProjectile");
+            GameObject shot = Scene.Prefab("AsteroidBeltShot", TagsAndStrings.ENEMY_PROJECTILE);
             shot.Add<SpriteRenderer>().size = new Vector2(0.3f, 0.3f);
             Rigidbody2D body = shot.Body(RigidbodyType2D.Dynamic);
             shot.Add<CircleCollider2D>("m_Radius", 0.15f);

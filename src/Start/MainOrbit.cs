@@ -67,7 +67,7 @@ namespace LanleVo.Start {
             GameObject gameControllerObject = Scene.Make("GameController", scene);
             gameControllerObject.Add<GameController>("victoryShard", BuildVictoryShard(scene));
             BuildReport(scene);
-            GameObject boundary = Scene.Make("PlayArea", scene, 0f, 0f, "Boundary");
+            GameObject boundary = Scene.Make("PlayArea", scene, 0f, 0f, TagsAndStrings.BOUNDARY);
             boundary.Add<BoxCollider2D>("m_Size", new Vector2(14f, 24f), "m_IsTrigger", true);
             boundary.Add<DisableByBoundary>();
 

@@ -116,7 +116,7 @@ namespace LanleVo.Start {
             GameObject anchor = Scene.Make("MarsAnchor", boss, Entry.x, Entry.y);
             Rigidbody2D anchorBody = anchor.Body(RigidbodyType2D.Kinematic);
 
-            GameObject planet = Shown("MarsPlanet", boss, Entry.x, Entry.y, Vector2.one * 2f * PlanetRadius, "ToughEnemy");
+            GameObject planet = Shown("MarsPlanet", boss, Entry.x, Entry.y, Vector2.one * 2f * PlanetRadius, TagsAndStrings.TOUGH_ENEMY);
             planetTransform = planet.transform;
             Rigidbody2D planetBody = planet.Body(RigidbodyType2D.Dynamic);
             planetBody.mass = 50f;
@@ -133,7 +133,7 @@ namespace LanleVo.Start {
             GameObject dizzyStars = Shown("DizzyStars", planet, 0f, PlanetRadius + 0.5f, new Vector2(2f, 0.5f));
             dizzyStars.SetActive(false);
 
-            GameObject sore = Shown("MarsSore", boss, Entry.x, Entry.y - PlanetRadius, Vector2.one * 0.8f, "ToughEnemy");
+            GameObject sore = Shown("MarsSore", boss, Entry.x, Entry.y - PlanetRadius, Vector2.one * 0.8f, TagsAndStrings.TOUGH_ENEMY);
             sore.Body(RigidbodyType2D.Dynamic).mass = 0.5f;
             CircleCollider2D soreCollider = sore.Add<CircleCollider2D>("m_Radius", 0.4f);
             HingeJoint2D soreHinge = sore.Add<HingeJoint2D>("m_ConnectedRigidBody", planetBody, "m_Anchor", new Vector2(0f, PlanetRadius),
@@ -207,7 +207,7 @@ namespace LanleVo.Start {
                 lowerArm = Link(name + "LowerArm", boss, (e + f) / 2f, e, elbow, 0.4f);
                 fist = Link(name + "Fist", boss, f, f, lowerArm, 1f);
                 GameObject fistObject = fist.gameObject;
-                fistObject.tag = "EnemyFist";
+                fistObject.tag = TagsAndStrings.ENEMY_FIST;
                 FistCollider = fistObject.Add<CircleCollider2D>("m_Radius", 0.5f);
                 Damage punchDamage = fistObject.Add<Damage>();
                 Straight = fistObject.Add<EnemyStraight>("fistAnchor", home, "fist", fist, "punchDamage", punchDamage,
@@ -275,14 +275,14 @@ namespace LanleVo.Start {
         }
 
         private static GameObject Crystal() {
-            GameObject go = Pooled("Crystal", "Enemy", 0.4f, Falling(EnemyType.CRYSTAL, 0f, 2f), out _);
+            GameObject go = Pooled("Crystal", TagsAndStrings.ENEMY, 0.4f, Falling(EnemyType.CRYSTAL, 0f, 2f), out _);
             go.Add<SpriteRenderer>().size = Vector2.one * 0.8f;
             go.Add<CrystalHealth>("myCollider", go.GetComponent<Collider2D>(), "postFistCollision", EffectType.PLAYERFIST_IMPACT);
             return go;
         }
 
         private static GameObject WingShooter() {
-            GameObject go = Pooled("WingShooter", "Enemy", 0.5f, Falling(EnemyType.WING_SHOOTER, 0f, 1.5f), out _);
+            GameObject go = Pooled("WingShooter", TagsAndStrings.ENEMY, 0.5f, Falling(EnemyType.WING_SHOOTER, 0f, 1.5f), out _);
             SVGRenderer art = go.Add<SVGRenderer>();
             GameObject shotSpawn = Scene.Make("ShotSpawn", go, 0f, -0.75f);
             go.Add<Damage>("damageAmount", 5f);
@@ -300,7 +300,7 @@ namespace LanleVo.Start {
         /// spins, explodes after its template's lifetime and electrocutes what touches it.
         /// </summary>
         private static GameObject ElectricMine() {
-            GameObject go = Pooled("ElectricMine", "ElectricShot", 0.4f, Mine(0f, 0f), out Rigidbody2D body);
+            GameObject go = Pooled("ElectricMine", TagsAndStrings.ELECTRIC_SHOT, 0.4f, Mine(0f, 0f), out Rigidbody2D body);
             go.Add<SpriteRenderer>().size = Vector2.one * 0.8f;
             go.Add<Damage>("damageAmount", 5f);
             ElectricMeteorHealth health = go.Add<ElectricMeteorHealth>("myCollider", go.GetComponent<Collider2D>(),
@@ -317,7 +317,7 @@ namespace LanleVo.Start {
             HingeJoint2D hinge = go.Add<HingeJoint2D>();
             EnemyTemplateConfig config = go.Add<EnemyTemplateConfig>("config", Scene.Value<EnemyTemplate>("enemyType", EnemyType.ARC_STAR,
                 "enemyClass", EnemyClass.ANCHORED, "delayTime", WaitTime.ZERO));
-            GameObject star = Shown("Star", go, 0f, -1f, Vector2.one * 1.2f, "Enemy");
+            GameObject star = Shown("Star", go, 0f, -1f, Vector2.one * 1.2f, TagsAndStrings.ENEMY);
             go.layer = star.layer = Layer.ENEMIES;
             Collider2D starCollider = star.Add<CircleCollider2D>("m_Radius", 0.6f);
             star.Add<EnemyHealth>("rootObject", go, "myCollider", starCollider);
@@ -330,7 +330,7 @@ namespace LanleVo.Start {
         }
 
         private static GameObject MarsShot() {
-            GameObject go = Scene.Prefab("MarsShot", "EnemyProjectile");
+            GameObject go = Scene.Prefab("MarsShot", TagsAndStrings.ENEMY_PROJECTILE);
             go.layer = Layer.ENEMIES;
             Rigidbody2D body = go.Body(RigidbodyType2D.Dynamic);
             go.Add<CircleCollider2D>("m_Radius", 0.2f);

@@ -70,7 +70,7 @@ namespace LanleVo.Start {
         }
 
         private static GameObject Boss(GameObject orbit, AudioSource theme, bool hard) {
-            GameObject boss = Scene.Make("Mercury", orbit, 0f, 11f, "ToughEnemy");
+            GameObject boss = Scene.Make("Mercury", orbit, 0f, 11f, TagsAndStrings.TOUGH_ENEMY);
             boss.layer = Layer.BOSS;
             boss.Add<SpriteRenderer>().size = new Vector2(3f, 3f);
             Rigidbody2D body = boss.Body(RigidbodyType2D.Dynamic);
@@ -128,7 +128,7 @@ namespace LanleVo.Start {
         }
 
         private static GameObject MeteorPrefab() {
-            GameObject meteor = Enemy("Meteor", "Enemy", 0.4f);
+            GameObject meteor = Enemy("Meteor", TagsAndStrings.ENEMY, 0.4f);
             Rigidbody2D body = meteor.GetComponent<Rigidbody2D>();
             GameObject trail = Scene.Make("MeteorTrail", meteor);
             trail.Add<TrailRotate>("body", body);
@@ -144,7 +144,7 @@ namespace LanleVo.Start {
         }
 
         private static GameObject JugglerPrefab() {
-            GameObject juggler = Enemy("Juggler", "Enemy", 0.5f);
+            GameObject juggler = Enemy("Juggler", TagsAndStrings.ENEMY, 0.5f);
             juggler.GetComponent<EnemyTemplateConfig>().Set("config", Scene.Value<EnemyTemplate>("enemyType", EnemyType.JUGGLER, "enemyClass", EnemyClass.OTHER));
             juggler.Add<Damage>("damageAmount", 2f, "template", juggler.GetComponent<EnemyTemplateConfig>());
             juggler.Add<Juggler>("colorList", new Color[] { Color.white, Color.yellow, Color.red }, "body", juggler.GetComponent<Rigidbody2D>(),
@@ -159,7 +159,7 @@ namespace LanleVo.Start {
         }
 
         private static GameObject DwarfPrefab() {
-            GameObject dwarf = Enemy("Dwarf", "ToughEnemy", 0.5f);
+            GameObject dwarf = Enemy("Dwarf", TagsAndStrings.TOUGH_ENEMY, 0.5f);
             Rigidbody2D body = dwarf.GetComponent<Rigidbody2D>();
             EnemyTemplateConfig template = dwarf.GetComponent<EnemyTemplateConfig>();
             SpringJoint2D spring = dwarf.Add<SpringJoint2D>("m_AutoConfigureDistance", false, "m_Distance", 0.005f, "m_Frequency", 2f, "m_DampingRatio", 0.5f);
@@ -175,7 +175,7 @@ namespace LanleVo.Start {
         }
 
         private static GameObject ShotPrefab(string name) {
-            GameObject shot = Scene.Prefab(name, "EnemyProjectile");
+            GameObject shot = Scene.Prefab(name, TagsAndStrings.ENEMY_PROJECTILE);
             shot.Add<SpriteRenderer>().size = new Vector2(0.3f, 0.3f);
             Rigidbody2D body = shot.Body(RigidbodyType2D.Dynamic);
             shot.Add<CircleCollider2D>("m_Radius", 0.15f);

@@ -98,7 +98,7 @@ namespace LanleVo.Start {
 
             GameObject shield = Scene.Make("VenusShield", boss);
             shield.layer = Layer.BOSS;
-            Rigidbody2D shieldBody = shield.Body(RigidbodyType2D.Dynamic);
+            shield.Body(RigidbodyType2D.Dynamic);
             WheelJoint2D wheel = shield.Add<WheelJoint2D>("m_ConnectedRigidBody", body);
             VenusConductorController conductor = shield.Add<VenusConductorController>("rotationTime", new WaitTime[] { WaitTime.TWO, WaitTime.THREE },
                 "wheelJoint", wheel);
