@@ -193,7 +193,7 @@ namespace LanleVo.Enemy {
         /// </summary>
         private void SetTemplateValues(EnemyTemplate template) {
             this.duration = template.Duration;
-            if (template.FireRate != 0) shotRate = template.FireRate;
+            if (template.FireRate != WaitTime.NONE) shotRate = template.FireRate;
             if (template.ShotSpeed > 0f) shotSpeed = template.ShotSpeed;
             if (template.ShotDamage > 0f) shotDamage = template.ShotDamage;
             if (template.Damage > 0f) meteorDamage = template.Damage;

@@ -140,7 +140,7 @@ namespace LanleVo.Enemy
             // Velocity follows the body's current facing, so Move must come after the turn to fly
             // at the target.
             Vector2 direction = DirectionUtil.GetTransformDirection(forwardDirection, transform);
-            body.velocity = (Vector2)direction * this.speed;
+            body.velocity = direction * this.speed;
         }
 
         void OnDisable()

@@ -567,7 +567,6 @@ namespace LanleVo.Enemy.Mars
         /// </summary>
         private void StopWeakSpot()
         {
-            var m = weakSpot.HingeJoint.motor;
             weakSpot.HingeJoint.useMotor = false;
         }
 
@@ -767,7 +766,7 @@ namespace LanleVo.Enemy.Mars
             lefts.Add(attacks.Straights.Left._ThrowPunch);
 
             StartCoroutine(_ExecuteSequence(rights));
-            // Wait until left reaches max length before sending the right
+            // Wait until right reaches max length before sending the left
             yield return CoroutineWait.ZERO_250;
 
             StartCoroutine(_ExecuteSequence(lefts));
@@ -811,7 +810,7 @@ namespace LanleVo.Enemy.Mars
             rights.Add(attacks.Straights.Right._ThrowPunch);
 
             StartCoroutine(_ExecuteSequence(rights));
-            // Wait until left reaches max length before sending the right
+            // Wait until right reaches max length before sending the left
             yield return CoroutineWait.ZERO_250;
 
             StartCoroutine(_ExecuteSequence(lefts));

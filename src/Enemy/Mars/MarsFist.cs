@@ -27,14 +27,14 @@ namespace LanleVo.Enemy.Mars
             Vector2 collisionPoint = other.contacts[0].point;
             switch (other.gameObject.tag)
             {
-                case "EarthBody":
+                case TagsAndStrings.EARTH_BODY:
                     GameObject hit = postEarthHitPool.GetPooledObject();
                     // Keeps the pooled object's own z so the effect stays on its render layer.
                     hit.transform.position = new Vector3(collisionPoint.x, collisionPoint.y, hit.transform.position.z);
                     hit.SetActive(true);
                     break;
                 // Tags other than these two spawn no effect.
-                case "PlayerFist":
+                case TagsAndStrings.PLAYER_FIST:
                     GameObject block = postFistHitPool.GetPooledObject();
                     block.transform.position = new Vector3(collisionPoint.x, collisionPoint.y, block.transform.position.z);
                     block.SetActive(true);

@@ -56,7 +56,7 @@ namespace LanleVo.Enemy.Venus {
 
         private void OnCollisionStay2D(Collision2D other) {
             // Only the fist tag is checked here, so earth contact spawns effects on entry alone.
-            if (other.gameObject.tag == "PlayerFist") {
+            if (other.gameObject.tag == TagsAndStrings.PLAYER_FIST) {
                 if (lastEffectTime == 0 || Time.time - lastEffectTime > EFFECT_RATE) {
                     GameObject effectInst = effectPool.GetPooledObject();
                     effectInst.transform.position = (Vector3)other.contacts[0].point;
