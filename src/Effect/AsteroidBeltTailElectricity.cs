@@ -28,7 +28,6 @@ namespace LanleVo.Effect {
         protected override IEnumerator _AnimateElectricity() {
             ParticleSystem p = RandomParticleSystem();
             while (true) {
-                var mainMod = p.main;
                 p.Play();
                 yield return CoroutineWait.RandomWait(randomWaitTimes);
                 p.Stop();

@@ -22,7 +22,7 @@ namespace LanleVo.Effect {
             ParticleSystem p = RandomParticleSystem();
             while (true) {
                 var mainMod = p.main;
-                mainMod.startRotation = (ParticleSystem.MinMaxCurve)RandomRotation();
+                mainMod.startRotation = RandomRotation();
                 p.Play();
                 yield return CoroutineWait.RandomWait(randomWaitTimes);
                 p.Stop();

@@ -49,7 +49,6 @@ namespace LanleVo.Effect {
         private void RandomizeRotationAndReflection(Transform t) {
             // sides must be positive; with sides 4, maxRotations is 0 to 3 before the sign flip.
             int maxRotations = Random.Range(0, sides);
-            Quaternion r = t.rotation;
             int x = X_SCALE;
             int y = Y_SCALE;
             float turn = CommonFigures.THREE_SIXTY / sides;

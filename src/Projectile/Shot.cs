@@ -27,8 +27,8 @@ namespace LanleVo.Projectile
         {
             switch (collision.gameObject.tag)
             {
-                // These literals must match the tag names in the project exactly.
-                case "PlayerFist":
+                // These strings must match the tag names in the project exactly.
+                case TagsAndStrings.PLAYER_FIST:
                     if (postFistCollide != EffectType.NONE)
                     {
                         Vector2 point = new Vector2(collision.contacts[0].point.x + postFistCollideOffset.x,
@@ -37,7 +37,7 @@ namespace LanleVo.Projectile
                     }
                 
                     break;
-                case "EarthBody":
+                case TagsAndStrings.EARTH_BODY:
                     if (postEarthCollide != EffectType.NONE)
                     {
                         Vector2 point = new Vector2(collision.contacts[0].point.x + postEarthCollideOffset.x,
