@@ -65,7 +65,7 @@ namespace LanleVo.Menu
                     animator.SetBool(STR_IS_ENABLED, true);
                 }
 
-                // This chunk is to ensure that the hasReachedTarget finalizes to TRUE at the end of the loop, not right in the middle of it
+                // This chunk is to ensure that the hasReachedDisplayAngle finalizes to TRUE at the end of the loop, not right in the middle of it
                 if (transform.localRotation == finalRotation)
                 {
                     hasReachedDisplayAngle = true;

@@ -43,7 +43,7 @@ namespace LanleVo.Menu
                     buttonTransform.localPosition.y,
                     4F);
 
-                // This chunk is to ensure that the hasReachedTarget finalizes to TRUE at the end of the loop, not right in the middle of it
+                // This chunk is to ensure that the hasReachedDisplayAngle finalizes to TRUE at the end of the loop, not right in the middle of it
                 if (transform.localRotation == finalRotation)
                 {
                     hasReachedDisplayAngle = true;

@@ -39,7 +39,7 @@ namespace UnityEngine {
 
         private static Transform CloneTree(Transform source, Dictionary<Object, Object> map) {
             GameObject from = source.gameObject;
-            var to = new GameObject(from.name, false);
+            var to = new GameObject(from.name);
             to.SetActiveSilently(from.activeSelf);
             to.tag = from.tag;
             to.layer = from.layer;

@@ -15,18 +15,16 @@ namespace UnityEngine {
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true) {
-            foreach (Type t in components) AddComponent(t);
-        }
-
-        internal GameObject(string name, bool register) {
+        public GameObject(string name) {
             this.name = name;
             ownTransform = new Transform();
             ownTransform.gameObject = this;
             ComponentList.Add(ownTransform);
             World.Register(this);
+        }
+
+        public GameObject(string name, params Type[] components) : this(name) {
+            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform { get { return ownTransform; } }

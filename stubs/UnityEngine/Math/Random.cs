@@ -26,8 +26,8 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive)
         {
             if (minInclusive == maxExclusive) return minInclusive;
-            if (minInclusive < maxExclusive) return (int)((long)minInclusive + (long)(generator.NextDouble() * ((long)maxExclusive - minInclusive)));
-            return (int)((long)minInclusive - (long)(generator.NextDouble() * ((long)minInclusive - maxExclusive)));
+            if (minInclusive < maxExclusive) return (int)(minInclusive + (long)(generator.NextDouble() * ((long)maxExclusive - minInclusive)));
+            return (int)(minInclusive - (long)(generator.NextDouble() * ((long)minInclusive - maxExclusive)));
         }
 
         /// <summary>A random point inside or on the circle of radius 1.</summary>
