@@ -24,11 +24,6 @@ namespace LanleVo.Enemy
 
         #region MonoBehaviour methods
 
-        void Start()
-        {
-            // _Move is started by OnEnable alone, which also runs on the first activation.
-        }
-
         // Applies template values when spawned
         void OnEnable()
         {

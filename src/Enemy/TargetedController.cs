@@ -52,12 +52,6 @@ namespace LanleVo.Enemy
 
         /* >>> Monobehaviours <<< */
 
-        void Start()
-        {
-            // The turn coroutine is started by OnEnable alone, which also runs on the first
-            // activation, so one _Rotate uses velocityFloat.
-        }
-
         void OnEnable()
         {
             // Template values are applied before the coroutine starts so the delay and target it

@@ -46,7 +46,6 @@ namespace LanleVo.Progress {
 				// A corrupt file or foreign type throws here and leaves currentGame unchanged; the
 				// file is closed all the same.
 				Game.currentGame = (Game)bf.Deserialize( file );
-				file.Close();
 			} else {
                 Game.currentGame = new Game();
             }
